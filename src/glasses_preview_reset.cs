@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class glasses_preview_reset : MonoBehaviour {
+	/// <summary>
+	/// An empty name hides the glasses preview in store_list.item_change.
+	/// </summary>
+	public void click()
+    {
+        GameObject.Find("sound").GetComponent<sound>().click_sound();
+
+        g_store.now_click_glasses = string.Empty;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class item_script : MonoBehaviour {
+    public Text nick;
+    public Text text;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class shoes_preview_reset : MonoBehaviour {
+
+	/// <summary>
+	/// An empty name hides the shoes preview in store_list.item_change.
+	/// </summary>
+	public void click()
+    {
+        GameObject.Find("sound").GetComponent<sound>().click_sound();
+
+        g_store.now_click_shoes = string.Empty;
+    }
+}
