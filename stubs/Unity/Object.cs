@@ -118,6 +118,7 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
+            Cloner.SerializedDefaults(c);
             components.Add(c);
             if (inScene) Engine.ComponentAdded(c);
             return c;
@@ -350,6 +351,18 @@ namespace UnityEngine
                     if (!engineOwn && !Serialized(v)) continue;
                     f.SetValue(to, CopyValue(v, map, engineOwn));
                 }
+        }
+
+        /// <summary>A serialized list or array field is never null in the engine: it starts empty.</summary>
+        internal static void SerializedDefaults(Component c)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (f.GetValue(c) != null || f.IsInitOnly) continue;
+                if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
+            }
         }
 
         /// <summary>What the engine would serialize: values, text, engine objects, arrays and lists.</summary>
