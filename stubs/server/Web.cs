@@ -21,17 +21,19 @@ public class Web
 
     public Web(Data data, Matches matches) { this.data = data; this.matches = matches; }
 
-    public void Serve(int port)
+    public void Listen(int port)
     {
         var listener = new HttpListener();
         listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         listener.Start();
-        Console.WriteLine($"web API on 127.0.0.1:{port}");
-        while (true)
+        new Thread(() =>
         {
-            HttpListenerContext ctx = listener.GetContext();
-            ThreadPool.QueueUserWorkItem(_ => Reply(ctx));
-        }
+            while (true)
+            {
+                HttpListenerContext ctx = listener.GetContext();
+                ThreadPool.QueueUserWorkItem(_ => Reply(ctx));
+            }
+        }) { IsBackground = true }.Start();
     }
 
     void Reply(HttpListenerContext ctx)
