@@ -119,6 +119,7 @@ public static class World
 
     public static string Post(string page, params (string, string)[] fields)
     {
+        _ = Server;
         using var http = new HttpClient();
         var reply = http.PostAsync($"http://127.0.0.1:{Http}/{page}", new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)))).Result;
         return reply.Content.ReadAsStringAsync().Result;
