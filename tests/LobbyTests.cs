@@ -207,6 +207,7 @@ public class LobbyTests
     [Fact]
     public void J12_rank_detail_of_oneself_and_of_another_with_friend_request()
     {
+        Post("guest_overlap.php", ("nick", Nick("oth")));
         string nick = SeededGuest();
         lock (Server.Data)
         {
