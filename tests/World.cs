@@ -64,7 +64,8 @@ public static class World
 
     public static void Until(Func<bool> condition, double seconds = 15, string what = "condition")
     {
-        bool ok = Engine.RunUntil(() => { try { return condition(); } catch (NullReferenceException) { return false; } }, seconds);
+        bool ok = Engine.RunUntil(() => { try { return condition(); } catch (Exception e) when (e is NullReferenceException || e is Xunit.Sdk.XunitException) { return false; } }, seconds);
+        if (!ok) Console.WriteLine(string.Concat(Engine.Roots.Select(r => Program.Show(r, 0))));
         Assert.True(ok, "timed out waiting for " + what);
     }
 
@@ -130,7 +131,7 @@ public static class World
 public sealed class Bot : IDisposable
 {
     public readonly string Nick;
-    readonly TcpClient chat = new("127.0.0.1", 4750);
+    readonly TcpClient chat = Connect(4750);
     public readonly List<string> Heard = new();
     TcpClient game, map;
     volatile bool closed;
@@ -144,6 +145,12 @@ public sealed class Bot : IDisposable
         new Thread(() => Listen(chat, Heard)) { IsBackground = true }.Start();
         Say("!" + nick);
         Thread.Sleep(100);
+    }
+
+    static TcpClient Connect(int port)
+    {
+        _ = World.Server;
+        return new TcpClient("127.0.0.1", port);
     }
 
     public void Say(string message) { chat.GetStream().Write(Encoding.UTF8.GetBytes(message)); Thread.Sleep(80); }

@@ -149,7 +149,8 @@ public class Chat
     class Room { public int Number; public string Owner; public List<string> Members = new(); }
 
     readonly List<Peer> peers = new();
-    readonly Dictionary<string, DateTime> seen = new();
+    /// <summary>When each nick was last announced ("!nick").</summary>
+    public readonly Dictionary<string, DateTime> Seen = new();
     readonly List<Room> rooms = new();
     readonly List<string> queue = new();
     readonly Matches matches;
@@ -180,7 +181,7 @@ public class Chat
         {
             case '!':
                 peer.Nick = text.Substring(1);
-                seen[peer.Nick] = DateTime.UtcNow;
+                Seen[peer.Nick] = DateTime.UtcNow;
                 return;
             case '#':
                 peer.Send("#" + string.Concat(text.Substring(1).Split('_').Select(n => n + "_" + Presence(n) + "@")));
@@ -257,7 +258,7 @@ public class Chat
     string Presence(string nick)
     {
         if (matches.InUnfinishedMatch(nick)) return "2";
-        return seen.TryGetValue(nick, out DateTime t) ? "1_" + (long)(DateTime.UtcNow - t).TotalMilliseconds : "0";
+        return Seen.TryGetValue(nick, out DateTime t) ? "1_" + (long)(DateTime.UtcNow - t).TotalMilliseconds : "0";
     }
 }
 
