@@ -86,6 +86,7 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
+        internal int Depth { get { int d = 0; for (Transform t = transform.parentValue; t != null; t = t.parentValue) d++; return d; } }
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy
         {
@@ -124,11 +125,12 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Active objects only; a name with '/' is matched as a path ending at the object.</summary>
+        /// <summary>Active objects only, the roots first, then each level down; a name with '/' is matched as a
+        /// path ending at the object.</summary>
         public static GameObject Find(string name)
         {
             string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject g in Engine.AllObjects())
+            foreach (GameObject g in Engine.AllObjects().OrderBy(o => o.Depth))
             {
                 if (!g.activeInHierarchy) continue;
                 Transform t = g.transform;
