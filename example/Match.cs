@@ -62,7 +62,7 @@ public static partial class Scenes
         tcp.wifi_good = Art("wifi_good");
         tcp.wifi_normal = Art("wifi_normal");
         tcp.wifi_bad = Art("wifi_bad");
-        tcp.receive_warning = Img(canvas, "receive_warning");
+        tcp.receive_warning = Img(canvas, "receive_warning", false);
         tcp.receive_warning_text = Txt(tcp.receive_warning, "Text");
         tcp.receive_warning_img = Img(tcp.receive_warning, "img");
         map.g_debug = debug;

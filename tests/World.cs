@@ -21,7 +21,7 @@ public static class World
         {
             if (host == null)
             {
-                host = Host.Start(new[] { "--http", Http.ToString(), "--room", "2", "--tick", "0.2", "--map-ticks", "12" });
+                host = Host.Start(new[] { "--http", Http.ToString(), "--room", "2", "--tick", "0.6", "--map-ticks", "60" });
                 Scenes.Setup("127.0.0.1:" + Http, null, null);
             }
             return host;
@@ -171,6 +171,13 @@ public sealed class Bot : IDisposable
 
     public readonly List<string> MapReplies = new();
 
+    /// <summary>The map number and distance of the newest map reply.</summary>
+    public (string map, string distance) MapState()
+    {
+        string[] f = LastMap()?.Split('#').Last().Split('/');
+        return f == null || f.Length < 2 ? ("0", "-1") : (f[0], f[1]);
+    }
+
     /// <summary>Plays a match: game frames every 0.02 s and map frames every 0.5 s, with this bot's state.</summary>
     public void Play()
     {
@@ -189,6 +196,8 @@ public sealed class Bot : IDisposable
                     game.GetStream().Write(Encoding.UTF8.GetBytes("!" + body.Length + "@" + body));
                     if (seq % 25 == 0)
                     {
+                        string[] last = LastMap()?.Split('#').Last().Split('/');
+                        if (last != null && last.Length > 1 && last[1] == "-1") Room = last[0];
                         string m = $"{Nick}/{Room}/{Hp}";
                         map.GetStream().Write(Encoding.UTF8.GetBytes("!" + m.Length + "@" + m));
                     }

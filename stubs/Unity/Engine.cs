@@ -22,6 +22,8 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FixedStep = 0.02f;
+        /// <summary>Held by the frame; the scripts' socket threads that touch objects wait for the frame to end.</summary>
+        internal static readonly object World = new object();
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -45,6 +47,11 @@ namespace UnityEngine
 
         /// <summary>Builds a registered scene at once (the engine's first scene).</summary>
         public static void OpenScene(string name)
+        {
+            lock (World) Open(name);
+        }
+
+        static void Open(string name)
         {
             foreach (GameObject g in roots.ToList())
                 if (!g.kept) DestroyNow(g);
@@ -94,6 +101,11 @@ namespace UnityEngine
 
         /// <summary>One frame: Start, fixed steps, Update, coroutines, then the end of the frame.</summary>
         public static void Frame(float dt)
+        {
+            lock (World) RunFrame(dt);
+        }
+
+        static void RunFrame(float dt)
         {
             FrameCount++;
             unscaledDelta = dt;
@@ -249,6 +261,11 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object o)
         {
+            lock (World) DestroyLocked(o);
+        }
+
+        static void DestroyLocked(Object o)
+        {
             if (o.destroyed) return;
             if (o is GameObject g)
             {
@@ -334,7 +351,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var c = new Coroutine { routine = routine, owner = owner };
-            Step(c);
+            lock (World) Step(c);
             if (!c.done) lock (coroutines) coroutines.Add(c);
             return c;
         }

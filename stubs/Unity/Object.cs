@@ -100,6 +100,11 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            lock (Engine.World) Activate(value);
+        }
+
+        void Activate(bool value)
+        {
             if (activeSelfValue == value) return;
             bool before = activeInHierarchy;
             activeSelfValue = value;
@@ -116,6 +121,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class => transform.GetComponentsInChildren<T>(includeInactive);
         public T AddComponent<T>() where T : Component, new() => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
+        {
+            lock (Engine.World) return Add(type);
+        }
+
+        Component Add(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
@@ -216,6 +226,11 @@ namespace UnityEngine
         public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
+            lock (Engine.World) Move(newParent, worldPositionStays);
+        }
+
+        void Move(Transform newParent, bool worldPositionStays)
+        {
             Vector3 world = position;
             Engine.Reparent(this, newParent);
             if (worldPositionStays) position = world;
@@ -300,6 +315,11 @@ namespace UnityEngine
     {
         public static GameObject Copy(GameObject source, Transform parent)
         {
+            lock (Engine.World) return CopyLocked(source, parent);
+        }
+
+        static GameObject CopyLocked(GameObject source, Transform parent)
+        {
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyObjects(source, map);
             copy.name = source.name + "(Clone)";
@@ -344,6 +364,7 @@ namespace UnityEngine
         {
             if (from is Behaviour b) ((Behaviour)to).enabledValue = b.enabledValue;
             for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+                if (t != typeof(MonoBehaviour))
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool engineOwn = t.Assembly == typeof(Object).Assembly;
