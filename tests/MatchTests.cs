@@ -27,6 +27,14 @@ public class MatchTests
 
     internal static void UntilRoom(string room, double seconds = 30) => Until(() => Me.room_name == room, seconds, "room " + room);
 
+    /// <summary>In the map once its start has settled (the countdown's last replies and the move to one's place).</summary>
+    internal static void InMap(string room)
+    {
+        UntilRoom(room);
+        Run(1.5);
+        Until(() => !Map.joy_stick_sc.is_map_move, 6, "controls");
+    }
+
     [Fact]
     public void J21_join_colours_enemy_sync_wifi_fps_and_a_leaving_player()
     {
