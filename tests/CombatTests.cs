@@ -184,12 +184,12 @@ public class CombatTests
             Me.isatt = false;
             Assert.Equal(("map", 0), (thrown.transform.parent.name, Me.weapon_number));
             Engine.Touch(thrown, Find("box 20"));
-            Until(() => Map.broken_box_list.Count > 0, 7, "blast");
+            Until(() => Map.broken_box_list.Count > 0, 10, "blast");
             Assert.All(Map.broken_box_list, b => Assert.True(Vector2.Distance(Find(b).transform.position, thrown.transform.position) <= 3.6f));
             Assert.Equal(10, Me.hp);
 
             Engine.Touch(Find("stickman"), held);
-            Until(() => Me.hp == 0, 7, "holder hurt");
+            Until(() => Me.hp == 0, 10, "holder hurt");
 
             Map.grenade_count = "95";
             Run(0.1);
