@@ -93,7 +93,7 @@ public class CombatTests
             Until(() => bot.LastMap()?.Contains("%5_") == true, 5, "box reported");
             Until(() => !Active("box 5"), 3);
             string areas = bot.LastMap().Split('/')[4].Split('%')[0];
-            Until(() => int.Parse(Map.grenade_count ?? "0") >= 31, 30, "grenade count");
+            Until(() => int.Parse(Map.grenade_count ?? "0") >= 31, 40, "grenade count");
             bool expected = areas.Split('_').Contains("1");
             Assert.Equal(expected, Find("map/shake_map").transform.Cast<Transform>().Any(t => t.name == "grenade" && Math.Abs(t.position.x - 30.5f) < 0.01f));
             Me.hp = 0;
@@ -106,7 +106,7 @@ public class CombatTests
             Assert.Equal(0, Me.hp);
 
             InMap("ray");
-            Until(() => Engine.FindPath("ray0") != null, 15, "laser");
+            Until(() => Engine.FindPath("ray0") != null, 20, "laser");
             Assert.True(Sounds.lazer_sound.isPlaying);
             Vector3 ray = Find("ray0").transform.position;
             Do($"move stickman {ray.x + 3} {ray.y - 3}");

@@ -21,7 +21,7 @@ public static class World
         {
             if (host == null)
             {
-                host = Host.Start(new[] { "--http", Http.ToString(), "--room", "2", "--tick", "0.6", "--map-ticks", "60" });
+                host = Host.Start(new[] { "--http", Http.ToString(), "--room", "2", "--tick", "0.8", "--map-ticks", "60" });
                 Scenes.Setup("127.0.0.1:" + Http, null, null);
             }
             return host;
