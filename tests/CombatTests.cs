@@ -9,21 +9,6 @@ public class CombatTests
 {
     static int Bullets => Engine.Roots.Count(r => r.name == "bullet(Clone)");
 
-    /// <summary>The match scene with no server replies: the test sets the room and the counters.</summary>
-    static void Offline(Action test)
-    {
-        GuestToLobby();
-        string ip = g_data.server_ip;
-        g_data.server_ip = "127.0.0.2";
-        try
-        {
-            Engine.OpenScene("startGame");
-            Run(0.2);
-            test();
-        }
-        finally { g_data.server_ip = ip; }
-    }
-
     [Fact]
     public void J25_facing_rifle_melee_bullet_and_death_in_a_match()
     {

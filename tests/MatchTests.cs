@@ -64,18 +64,13 @@ public class MatchTests
     [Fact]
     public void J21_without_replies_the_warning_then_the_failure_text_then_login()
     {
-        GuestToLobby();
-        string ip = g_data.server_ip;
-        g_data.server_ip = "127.0.0.2";
-        try
+        Offline(() =>
         {
-            Engine.OpenScene("startGame");
             Until(() => Active("Main Camera/Canvas/receive_warning"), 9);
             Assert.Equal("재접속 시도중", Text("Main Camera/Canvas/receive_warning/Text"));
             Until(() => Text("Main Camera/Canvas/receive_warning/Text") == "재접속 실패 \n 다시 접속 하세요.", 16);
             Until(() => Engine.SceneName == "Login", 10);
-        }
-        finally { g_data.server_ip = ip; }
+        });
     }
 
     [Fact]
@@ -198,16 +193,11 @@ public class MatchTests
     [Fact]
     public void Result_arithmetic_ranked_win_with_level_up_and_friend_match_loss()
     {
-        string nick = GuestToLobby();
-        string ip = g_data.server_ip;
-        g_data.server_ip = "127.0.0.2";
-        try
+        Offline(() =>
         {
             (g_data.lv, g_data.exp, g_data.gold, g_data.rating, g_data.win, g_data.lose, g_data.playtime) = ("1", "95", "10", "1000", "0", "0", "5");
-            Engine.OpenScene("startGame");
-            Run(0.2);
             Tcp.all_game_time = 50;
-            (Map.winner_name, Map.is_winner_select) = (nick, true);
+            (Map.winner_name, Map.is_winner_select) = (g_data.nick, true);
             Until(() => Engine.SceneName == "loading", 12);
             int t = (int)Math.Round(float.Parse(g_data.playtime) - 5);
             Assert.Equal(("1003", "1", "0", 10 + 2 * t), (g_data.rating, g_data.win, g_data.lose, int.Parse(g_data.gold)));
@@ -223,20 +213,14 @@ public class MatchTests
             t = (int)Math.Round(float.Parse(g_data.playtime));
             Assert.Equal(("1003", "1", "0", 10 + t, (t / 10).ToString()), (g_data.rating, g_data.win, g_data.lose, int.Parse(g_data.gold), g_data.exp));
             Assert.False(g_data.friend_game_ing);
-        }
-        finally { g_data.server_ip = ip; }
+        });
     }
 
     [Fact]
     public void Falls_lift_in_the_waiting_room_cost_hp_in_obstacle_and_shake_and_nothing_elsewhere()
     {
-        GuestToLobby();
-        string ip = g_data.server_ip;
-        g_data.server_ip = "127.0.0.2";
-        try
+        Offline(() =>
         {
-            Engine.OpenScene("startGame");
-            Run(0.2);
             Tcp.my_color_str = "B";
             Do("move stickman -25 -11");
             Run(0.1);
@@ -255,7 +239,6 @@ public class MatchTests
             Do("move stickman 2 -11");
             Run(0.1);
             Assert.Equal((10, -11f), (Me.hp, Find("stickman").transform.position.y));
-        }
-        finally { g_data.server_ip = ip; }
+        });
     }
 }

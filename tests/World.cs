@@ -116,6 +116,21 @@ public static class World
         return nick;
     }
 
+    /// <summary>A guest's match scene whose servers do not answer: the test sets the room and the counters.</summary>
+    public static void Offline(Action test)
+    {
+        GuestToLobby();
+        string ip = g_data.server_ip;
+        g_data.server_ip = "127.0.0.2";
+        try
+        {
+            Engine.OpenScene("startGame");
+            Run(0.2);
+            test();
+        }
+        finally { g_data.server_ip = ip; }
+    }
+
     public static Account Account(string nick) { lock (Server.Data) return Server.Data.ByNick(nick); }
 
     public static string Post(string page, params (string, string)[] fields)

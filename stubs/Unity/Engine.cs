@@ -184,7 +184,7 @@ namespace UnityEngine
             else roots.Remove(t.gameObject);
             t.parentValue = parent;
             if (parent != null) parent.children.Add(t);
-            else if (t.gameObject.inScene || t.gameObject.components.Count > 0) roots.Add(t.gameObject);
+            else roots.Add(t.gameObject);
         }
 
         /// <summary>Detaches an object from the scene: it becomes a prefab (asset) that only Instantiate uses.</summary>
@@ -209,12 +209,11 @@ namespace UnityEngine
             else if (!top.transform.parentValue.gameObject.inScene) return;
             foreach (GameObject g in Walk(top).ToList())
             {
-                bool newcomer = !g.inScene;
                 g.inScene = true;
                 foreach (Component c in g.components.ToList())
                     if (c is MonoBehaviour m)
                     {
-                        if (newcomer || !behaviours.Contains(m)) { if (!behaviours.Contains(m)) behaviours.Add(m); }
+                        if (!behaviours.Contains(m)) behaviours.Add(m);
                         if (!building && !m.awoken && g.activeInHierarchy) Wake(m);
                     }
             }

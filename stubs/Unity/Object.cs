@@ -28,18 +28,18 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
+        public static T Instantiate<T>(T original) where T : Object => Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T copy = Clone(original, null, null);
+            T copy = Clone(original, null);
             Transform t = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
             t.position = position;
             t.rotation = rotation;
             return copy;
         }
 
-        static T Clone<T>(T original, Transform parent, object unused) where T : Object
+        static T Clone<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original is GameObject g ? g : ((Component)(Object)original).gameObject;
             GameObject copy = Cloner.Copy(source, parent);

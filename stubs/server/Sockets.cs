@@ -57,6 +57,21 @@ public class Peer
         catch { Close(); return null; }
     }
 
+    string frames = "";
+
+    /// <summary>The next whole frames "!LEN@BODY" (LEN counts characters), or null when the connection ends.</summary>
+    public List<string> ReadFrames()
+    {
+        while (true)
+        {
+            string text = Read();
+            if (text == null) return null;
+            frames += text;
+            List<string> bodies = Frames.Split(ref frames);
+            if (bodies.Count > 0) return bodies;
+        }
+    }
+
     public void Close()
     {
         Closed = true;
@@ -114,8 +129,9 @@ public class Matches
             var names = nicks.ToList();
             foreach (Match m in list.Where(m => !m.Started)) m.Players.RemoveAll(names.Contains);
             list.RemoveAll(m => !m.Started && m.Players.Count == 0 && m.Size > 0);
-            list.Add(new Match { Size = names.Count, Players = { } });
-            list[^1].Players.AddRange(names);
+            var match = new Match { Size = names.Count };
+            match.Players.AddRange(names);
+            list.Add(match);
         }
     }
 
@@ -164,8 +180,26 @@ public class Chat
         lock (peers) peers.Add(peer);
         string text;
         while ((text = peer.Read()) != null)
-            lock (peers) Handle(peer, text);
+            lock (peers)
+                foreach (string message in Split(text)) Handle(peer, message);
         lock (peers) peers.Remove(peer);
+    }
+
+    const string NickChars = "[0-9a-zA-Z가-힣]+";
+    static readonly System.Text.RegularExpressions.Regex Whole = new(
+        $@"^(!{NickChars}|#{NickChars}(_{NickChars})*|&{NickChars}|\^{NickChars}/{NickChars}/\d*|\*(ok|no|out)/{NickChars}/\d*|\({NickChars}|\)/(in|out)/{NickChars})");
+
+    /// <summary>The client writes one message at a time, but two close writes can arrive in one read: a message
+    /// of a fixed form (nicks hold only 0-9 a-z A-Z 가-힣) ends where its form ends; free text runs to the end.</summary>
+    static IEnumerable<string> Split(string text)
+    {
+        while (text.Length > 0)
+        {
+            var m = Whole.Match(text);
+            string message = m.Success ? m.Value : text;
+            yield return message;
+            text = text.Substring(message.Length);
+        }
     }
 
     void To(string nick, string message)
@@ -290,13 +324,10 @@ public class Game
 
     public void Serve(Peer peer)
     {
-        string buffer = "", text;
         Match match = null;
-        while ((text = peer.Read()) != null)
+        List<string> bodies;
+        while ((bodies = peer.ReadFrames()) != null)
         {
-            buffer += text;
-            List<string> bodies = Frames.Split(ref buffer);
-            if (bodies.Count == 0) continue;
             string body = bodies[^1];
             string nick = body.Split('/')[0];
             if (match == null) { peer.Nick = nick; match = matches.For(nick); }
@@ -342,13 +373,10 @@ public class Map
 
     public void Serve(Peer peer)
     {
-        string buffer = "", text;
         Match match = null;
-        while ((text = peer.Read()) != null)
+        List<string> bodies;
+        while ((bodies = peer.ReadFrames()) != null)
         {
-            buffer += text;
-            List<string> bodies = Frames.Split(ref buffer);
-            if (bodies.Count == 0) continue;
             foreach (string body in bodies)
             {
                 string[] f = body.Split('/');
