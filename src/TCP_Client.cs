@@ -361,6 +361,10 @@ public class TCP_Client : MonoBehaviour
 
             }
         }
+        catch (System.ObjectDisposedException)
+        {
+            // The socket was closed by OnDestroy while connecting.
+        }
     }
 
     private void send()

@@ -103,6 +103,10 @@ public class chat : MonoBehaviour
                 connection();
             }
         }
+        catch (System.ObjectDisposedException)
+        {
+            // The socket was closed by OnDestroy while connecting.
+        }
     }
 
     public void send_click()

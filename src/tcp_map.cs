@@ -381,6 +381,10 @@ public class tcp_map : MonoBehaviour
                     connection();
             }
         }
+        catch (System.ObjectDisposedException)
+        {
+            // The socket was closed by OnDestroy while connecting.
+        }
     }
 
     private void receive()

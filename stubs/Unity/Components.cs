@@ -34,7 +34,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetInteger(string name, int value) => ints[name] = value;
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
         public override string ToString() => string.Join(" ", bools.Where(b => b.Value).Select(b => b.Key).Concat(ints.Select(i => i.Key + "=" + i.Value)));
     }
 

@@ -167,7 +167,6 @@ namespace UnityEngine
             Collect(transform, includeInactive, found);
             return found.ToArray();
         }
-        public T[] GetComponentsInChildren<T>() where T : class => GetComponentsInChildren<T>(false);
         static void Collect<T>(Transform t, bool inactive, List<T> found) where T : class
         {
             if (!inactive && !t.gameObject.activeInHierarchy) return;

@@ -10,9 +10,9 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Space, Return }
-    public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum KeyCode { None, Escape }
+    public enum RuntimePlatform { WindowsEditor, Android }
+    public enum TextAnchor { UpperLeft, MiddleLeft, MiddleCenter, MiddleRight }
 
     public static class SleepTimeout
     {
@@ -26,7 +26,6 @@ namespace UnityEngine
         /// <summary>Inside FixedUpdate the fixed step, as in the engine.</summary>
         public static float deltaTime => Engine.inFixed ? Engine.FixedStep : Engine.deltaTime;
         public static float unscaledDeltaTime => Engine.unscaledDelta;
-        public static float time => Engine.time;
     }
 
     public static class Screen
@@ -118,12 +117,10 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task<string> request;
-        public string url { get; }
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             request = Send(url, form);
         }
 
@@ -147,7 +144,6 @@ namespace UnityEngine
         public bool isDone => request.IsCompleted;
         /// <summary>The reply's body; empty on an error.</summary>
         public string text => request.Result;
-        public string error => request.Result == string.Empty ? "error" : null;
         public void Dispose() { }
     }
 
