@@ -8,18 +8,21 @@ using System.Text;
 namespace GameServer;
 
 /// <summary>One connection: reads as the client writes, and writes one message at a time with a gap,
-/// because the client reads one message a receive.</summary>
+/// because the client reads one message a receive (the gap is shorter than the client's frames of 20 ms on the
+/// game and map servers, so their replies never queue up).</summary>
 public class Peer
 {
     readonly Socket socket;
     readonly Queue<string> outbox = new();
     readonly Decoder decoder = Encoding.UTF8.GetDecoder();
+    readonly int gap;
     public string Nick;
     public bool Closed;
 
-    public Peer(Socket socket)
+    public Peer(Socket socket, int gap)
     {
         this.socket = socket;
+        this.gap = gap;
         new Thread(Writer) { IsBackground = true }.Start();
     }
 
@@ -38,7 +41,7 @@ public class Peer
             }
             try { socket.Send(Encoding.UTF8.GetBytes(message)); }
             catch { Close(); return; }
-            Thread.Sleep(40);
+            Thread.Sleep(gap);
         }
     }
 
@@ -79,7 +82,7 @@ public class Peer
         try { socket.Close(); } catch { }
     }
 
-    public static void Listen(int port, Action<Peer> serve)
+    public static void Listen(int port, int gap, Action<Peer> serve)
     {
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
@@ -89,7 +92,7 @@ public class Peer
             {
                 Socket s = listener.AcceptSocket();
                 s.NoDelay = true;
-                new Thread(() => serve(new Peer(s))) { IsBackground = true }.Start();
+                new Thread(() => serve(new Peer(s, gap))) { IsBackground = true }.Start();
             }
         }) { IsBackground = true }.Start();
     }
