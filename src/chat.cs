@@ -263,8 +263,8 @@ public class chat : MonoBehaviour
                     last_msg = receive_str;
                     chat_list.Add(receive_str);
                 }
+                this.receive();
             }
-            this.receive();
         }
         catch (SocketException e)
         {
