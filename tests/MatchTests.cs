@@ -129,8 +129,17 @@ public class MatchTests
             Do($"click {joy} exit_no");
             Assert.False(Active("Main Camera/Canvas/exit_warning"));
             Do($"click {joy} exit_btn");
-            Do($"click {joy} exit_ok");
+            var printed = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                Engine.Post(() => Do($"click {joy} exit_ok"));
+                Engine.Frame(0.1f);
+            }
+            finally { Console.SetOut(console); }
             Assert.True(Engine.QuitRequested);
+            Assert.DoesNotContain("Exception", printed.ToString());
         }
     }
 

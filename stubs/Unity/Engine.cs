@@ -146,7 +146,10 @@ namespace UnityEngine
         static IEnumerable<MonoBehaviour> Live()
         {
             foreach (MonoBehaviour m in behaviours.ToList())
+            {
+                if (QuitRequested) yield break; // no update runs after OnApplicationQuit
                 if (!m.destroyed && m.started && m.enabledValue && m.gameObject.inScene && m.gameObject.activeInHierarchy) yield return m;
+            }
         }
 
         static void RunStarts()
@@ -372,6 +375,7 @@ namespace UnityEngine
             lock (coroutines) list = coroutines.ToList();
             foreach (Coroutine c in list)
             {
+                if (QuitRequested) break;
                 if (c.done) continue;
                 if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
                 bool ready = c.waitFor switch
