@@ -100,6 +100,7 @@ public class MatchTests
         Do($"drag {joy} 300 150");
         Run(0.2);
         Assert.Equal("run_right", Me.type);
+        Assert.Contains(" anim[run", Do("show stickman").Split('\n')[0]);
         Do($"drop {joy}");
 
         Do($"click {joy} Jump");
