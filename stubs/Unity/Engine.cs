@@ -72,16 +72,18 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => keys.Add(key);
         internal static bool KeyHeld(KeyCode key) => keys.Contains(key);
 
-        /// <summary>Runs the loop for the given real time, a frame every 1/60 s.</summary>
+        static readonly Stopwatch wall = Stopwatch.StartNew();
+        static double lastFrame;
+
+        /// <summary>Runs the loop for the given real time, a frame every 1/60 s; a frame's time counts from the one before, in this run or the last.</summary>
         public static void Run(double seconds)
         {
             var clock = Stopwatch.StartNew();
-            double last = 0;
             while (!QuitRequested && clock.Elapsed.TotalSeconds < seconds)
             {
-                double now = clock.Elapsed.TotalSeconds;
-                Frame((float)Math.Min(0.1, Math.Max(0.001, now - last)));
-                last = now;
+                double now = clock.Elapsed.TotalSeconds, at = wall.Elapsed.TotalSeconds;
+                Frame((float)Math.Min(0.1, Math.Max(0.001, at - lastFrame)));
+                lastFrame = at;
                 double wait = 1.0 / 60 - (clock.Elapsed.TotalSeconds - now);
                 if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
