@@ -78,13 +78,13 @@ namespace UnityEngine
         /// <summary>Runs the loop for the given real time, a frame every 1/60 s; a frame's time counts from the one before, in this run or the last.</summary>
         public static void Run(double seconds)
         {
-            var clock = Stopwatch.StartNew();
-            while (!QuitRequested && clock.Elapsed.TotalSeconds < seconds)
+            double end = wall.Elapsed.TotalSeconds + seconds;
+            while (!QuitRequested && wall.Elapsed.TotalSeconds < end)
             {
-                double now = clock.Elapsed.TotalSeconds, at = wall.Elapsed.TotalSeconds;
-                Frame((float)Math.Min(0.1, Math.Max(0.001, at - lastFrame)));
-                lastFrame = at;
-                double wait = 1.0 / 60 - (clock.Elapsed.TotalSeconds - now);
+                double now = wall.Elapsed.TotalSeconds;
+                Frame((float)Math.Min(0.1, Math.Max(0.001, now - lastFrame)));
+                lastFrame = now;
+                double wait = 1.0 / 60 - (wall.Elapsed.TotalSeconds - now);
                 if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
         }
