@@ -80,6 +80,9 @@ public class TCP_Client : MonoBehaviour
     public GameObject ak_47;
 
     public string out_enemy_name = string.Empty;
+    public Queue<string> out_enemy_q = new Queue<string>();
+    bool is_receive_wait = false;
+    Decoder receive_decoder = Encoding.UTF8.GetDecoder();
 
     void Start()
     {
@@ -133,6 +136,7 @@ public class TCP_Client : MonoBehaviour
 
         // The ping coroutine starts only after the first receive has been recorded, and only once.
         // After that it loops for the life of this component.
+        lock (game_q)
         if (rtt.ContainsKey(receive_count - 1))
         {
             if (ping_cor_start == false)
@@ -159,9 +163,15 @@ public class TCP_Client : MonoBehaviour
             PlayerPrefs.Save();
         }
 
-        if (out_enemy_name != string.Empty)
+        lock (game_q)
         {
-            enemy_out();
+            if (out_enemy_name == string.Empty && out_enemy_q.Count > 0)
+                out_enemy_name = out_enemy_q.Dequeue();
+            if (out_enemy_name != string.Empty)
+            {
+                enemy_out();
+                out_enemy_name = string.Empty;
+            }
         }
     }
 
@@ -341,6 +351,7 @@ public class TCP_Client : MonoBehaviour
             s.EndConnect(ar);
             this.cb_socket = s;
 
+            is_receive_wait = true;
             cb_socket.BeginReceive(receive_byte, 0, receive_byte.Length, SocketFlags.None, new AsyncCallback(receive_callback), cb_socket);
         }
         catch (SocketException e)
@@ -409,8 +420,10 @@ public class TCP_Client : MonoBehaviour
 
     private void receive()
     {
-        // A new BeginReceive is issued every fixed step, on top of the one started in
-        // connection_callback. All of them fill the same receive_byte buffer.
+        // A fixed step begins a receive only once the socket is connected and the last receive has
+        // been handled, so one receive at a time fills receive_byte.
+        if (!socket.Connected || is_receive_wait) return;
+        is_receive_wait = true;
         socket.BeginReceive(receive_byte, 0, receive_byte.Length, SocketFlags.None, new AsyncCallback(receive_callback), socket);
     }
 
@@ -426,38 +439,43 @@ public class TCP_Client : MonoBehaviour
             int rcv_size = s.EndReceive(ar);
             if (rcv_size != 0)
             {
-                receive_data = Encoding.UTF8.GetString(receive_byte, 0, rcv_size);
-
-                // Incoming frames from the server start with "&", then the body length, then "*",
-                // then the body. A chunk that starts any other way is not parsed, but it still
-                // counts as a receive below.
-                if (receive_data.StartsWith("&"))
+                char[] chars = new char[receive_decoder.GetCharCount(receive_byte, 0, rcv_size)];
+                lock (game_q)
                 {
-                    int localloc_num = 1;
-                    int andloc_num = receive_data.IndexOf("*");
-                    int msg_length = -1;
-                    // The count is read as andloc_num - 1 characters starting at index 1, which is
-                    // exactly the digits between "&" and "*". For "&12*abc" the "*" is at index 3,
-                    // so 2 characters ("12") are read. If the parse fails, msg_length becomes 0
-                    // and the Substring on the next line returns an empty body.
-                    int.TryParse(receive_data.Substring(localloc_num, andloc_num - 1), out msg_length);
-                    // Only bytes that arrived in this one receive are parsed, at most 256 of them.
-                    // If the declared length runs past the end of this chunk, Substring throws
-                    // ArgumentOutOfRangeException, and only SocketException is caught here.
-                    string msg = receive_data.Substring(andloc_num + 1, msg_length);
+                    receive_data += new string(chars, 0, receive_decoder.GetChars(receive_byte, 0, rcv_size, chars, 0));
 
-                    this.enemy_respone(msg);
+                    // Incoming frames from the server start with "&", then the body length, then "*",
+                    // then the body. Text that starts any other way is dropped, but it still counts as
+                    // a receive below. A frame not yet whole waits in receive_data for the next read.
+                    int andloc_num;
+                    while (receive_data.StartsWith("&") && (andloc_num = receive_data.IndexOf("*")) > 0)
+                    {
+                        int localloc_num = 1;
+                        int msg_length = -1;
+                        // The count is read as andloc_num - 1 characters starting at index 1, which is
+                        // exactly the digits between "&" and "*". For "&12*abc" the "*" is at index 3,
+                        // so 2 characters ("12") are read. If the parse fails, msg_length becomes 0
+                        // and the Substring on the next line returns an empty body.
+                        int.TryParse(receive_data.Substring(localloc_num, andloc_num - 1), out msg_length);
+                        if (receive_data.Length < andloc_num + 1 + msg_length) break;
+                        string msg = receive_data.Substring(andloc_num + 1, msg_length);
+                        receive_data = receive_data.Substring(andloc_num + 1 + msg_length);
 
+                        this.enemy_respone(msg);
+
+                    }
+                    if (!receive_data.StartsWith("&")) receive_data = string.Empty;
+
+                    // Each receive is stamped with the game time, keyed by the running receive count.
+                    // rtt_ck compares the two newest stamps, so the gap between consecutive receives
+                    // is what it treats as the round-trip time. Entries are only ever added, never
+                    // removed.
+                    rtt.Add(receive_count, all_game_time);
+                    receive_count += 1;
                 }
-
-                // Each receive is stamped with the game time, keyed by the running receive count.
-                // rtt_ck compares the two newest stamps, so the gap between consecutive receives
-                // is what it treats as the round-trip time. Entries are only ever added, never
-                // removed.
-                rtt.Add(receive_count, all_game_time);
-                receive_count += 1;
                 g_debug.log("tcp_client ===> receive() ---> rtt_time", System.DateTime.Now.ToString("hh.mm.ss.ffff"));
             }
+            is_receive_wait = false;
 
         }
         catch (SocketException e)
@@ -467,6 +485,8 @@ public class TCP_Client : MonoBehaviour
                 connect_count++;
                 if (connect_count < 100)
                 {
+                    // A reset socket cannot connect again; a new one does.
+                    socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     connection();
                 }
             }
@@ -479,11 +499,14 @@ public class TCP_Client : MonoBehaviour
         while (true)
         {
             float ex_rtt;
+            float now_rtt;
             // If a key is missing, TryGetValue gives 0. With only one receive recorded, the gap
             // equals that receive's full timestamp.
-            rtt.TryGetValue(receive_count - 2, out ex_rtt);
-            float now_rtt;
-            rtt.TryGetValue(receive_count - 1, out now_rtt);
+            lock (game_q)
+            {
+                rtt.TryGetValue(receive_count - 2, out ex_rtt);
+                rtt.TryGetValue(receive_count - 1, out now_rtt);
+            }
             tcp_rtt_time = now_rtt - ex_rtt;
 
             // The TCP figure is read in seconds. The udp_rtt_time thresholds come first in each
@@ -597,15 +620,15 @@ public class TCP_Client : MonoBehaviour
                            string costume,
                            string color)
     {
-        // Type "100" marks a player who has left. The name is only flagged here, because this runs
+        // Type "100" marks a player who has left. The name is only queued here, because this runs
         // on the socket callback thread. FixedUpdate then does the Unity object cleanup in
-        // enemy_out.
+        // enemy_out, one leaver a step.
         if (type == "100")
         {
             if (enemy_list.Contains(id))
             {
 
-                out_enemy_name = id;
+                out_enemy_q.Enqueue(id);
 
             }
             return;

@@ -146,7 +146,7 @@ public class btn : MonoBehaviour {
 			Text nick_check_text = GameObject.Find("Canvas").transform.Find("nick_insert").transform.Find("nick_check_text").GetComponent<Text>();
 			nick_check_text.text = "닉네임이 이미 사용중 입니다.";
 		}
-		else if(www.text == "fail")
+		else if(www.text == "fail" || www.text == string.Empty)
 		{
 			Text nick_check_text = GameObject.Find("Canvas").transform.Find("nick_insert").transform.Find("nick_check_text").GetComponent<Text>();
 			nick_check_text.text = "Sign Up Fail!";

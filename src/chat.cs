@@ -61,7 +61,7 @@ public class chat : MonoBehaviour
         chat_list = new List<string>();
 
         connection();
-        receive();
+        if (socket.Connected) receive();
 
         StartCoroutine("chat_cor", "last_msg");
         StartCoroutine("chat_cor", "connecting");
@@ -77,7 +77,7 @@ public class chat : MonoBehaviour
         catch (SocketException e)
         {
             Debug.Log("소켓 연결 실패... 재시도중..." + e);
-                connection();
+            System.Threading.Tasks.Task.Delay(1000).ContinueWith(t => connection());
         }
     }
 
@@ -136,7 +136,7 @@ public class chat : MonoBehaviour
             if (msg.StartsWith("@"))
             {
                 snd_str = g_data.nick + "/" + msg.Substring(1, msg.Length - 1);
-                chat_list.Add(snd_str);
+                lock (chat_list) chat_list.Add(snd_str);
             }
             else if (msg.StartsWith("#"))
             {
@@ -229,6 +229,7 @@ public class chat : MonoBehaviour
             if (receive != 0)
             {
                 receive_str = new UTF8Encoding().GetString(receive_byte, 0, receive);
+                lock (chat_list)
                 if (receive_str.StartsWith("#"))
                 {
                     invite_queue.Enqueue(receive_str);
@@ -270,6 +271,8 @@ public class chat : MonoBehaviour
         {
             if (e.SocketErrorCode == SocketError.ConnectionReset)
             {
+                // A reset socket cannot connect again; a new one does.
+                socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 connection();
             }
         }
@@ -284,7 +287,7 @@ public class chat : MonoBehaviour
                 {
                     if (last_msg != string.Empty)
                     {
-                        string[] temp = last_msg.Split(new string[] { "/" }, System.StringSplitOptions.None);
+                        string[] temp = last_msg.Split(new string[] { "/" }, 2, System.StringSplitOptions.None);
 
                         lobby_text_nick.text = temp[0] + " :";
                         lobby_text.text = temp[1];
@@ -321,7 +324,8 @@ public class chat : MonoBehaviour
         {
             if (invite_queue.Count != 0)
             {
-                string d_que = invite_queue.Dequeue();
+                string d_que;
+                lock (chat_list) d_que = invite_queue.Dequeue();
 
                 if (d_que.StartsWith("^"))//초대 받았을때
                 {
@@ -373,7 +377,11 @@ public class chat : MonoBehaviour
                     else if (code == "no")
                     {
                         string invitee = parsing[1];
-                        Destroy(lobby_btn.f_game_in_list_content.transform.Find(invitee).gameObject);
+                        Transform no_tr = lobby_btn.f_game_in_list_content.transform.Find(invitee);
+                        if (no_tr != null)
+                        {
+                            Destroy(no_tr.gameObject);
+                        }
                     }
                     else if (code == "id")
                     {

@@ -16,6 +16,7 @@ public class chat_scroolview : MonoBehaviour {
 
     public void add_item()
     {
+        lock (chat.chat_list)
         for (int i = item_count; i < chat.chat_list.Count; i++)
         {
             GameObject newItem = Instantiate(item_pref, new Vector3(0, 0, 0), Quaternion.identity);
@@ -26,7 +27,7 @@ public class chat_scroolview : MonoBehaviour {
 
             newItem.transform.SetAsFirstSibling();
 
-            string[] temp = chat.chat_list[i].Split(new string[] { "/" }, System.StringSplitOptions.None);
+            string[] temp = chat.chat_list[i].Split(new string[] { "/" }, 2, System.StringSplitOptions.None);
 
             newItem.transform.Find("item_nick").GetComponent<Text>().text = temp[0];
             newItem.transform.Find("item_text").GetComponent<Text>().text = temp[1];

@@ -33,7 +33,7 @@ public class enemy_move : MonoBehaviour
         // Nothing is processed until at least one opponent name is known, so messages wait in
         // game_q until then.
         if (TCP.enemy_list.Count > 0)
-            q_progress();
+            lock (TCP.game_q) q_progress();
 
     }
 

@@ -42,15 +42,14 @@ public class friend_content : MonoBehaviour
         is_create_end = false;
         loading_anim.SetActive(true);
 
-        // Children are gathered from friend_content_obj, but the skip test compares against this
-        // object's transform. So the container is kept only when both are the same object.
+        // Every row under friend_content_obj is destroyed; the container itself is kept.
         Transform[] childList = friend_content_obj.transform.GetComponentsInChildren<Transform>(true);
 
         if (childList != null)
         {
             for (int i = 0; i < childList.Length; i++)
             {
-                if (childList[i] != transform)
+                if (childList[i] != friend_content_obj.transform)
                     Destroy(childList[i].gameObject);
             }
         }
@@ -70,8 +69,7 @@ public class friend_content : MonoBehaviour
 
         yield return www;
 
-        // A reply of "0" means no friends. In that case the loader stays on, is_create_end stays
-        // false and is_first is not cleared.
+        // A reply of "0" means no friends: no rows are made, and the load still ends below.
         if (www.text != "0")
         {
             string[] hj_temp = www.text.Split(new string[] { "@" }, System.StringSplitOptions.None);
@@ -111,18 +109,18 @@ public class friend_content : MonoBehaviour
             }
 
             parent_sc.verticalNormalizedPosition = 1f;
-
-            // The first load happens while the list is active so it gets built, then hides it.
-            // Later loads leave it visible.
-            if (is_first)
-            {
-                friend_list.SetActive(false);
-            }
-
-            is_first = false;
-
-            loading_anim.SetActive(false);
-            is_create_end = true;
         }
+
+        // The first load happens while the list is active so it gets built, then hides it.
+        // Later loads leave it visible.
+        if (is_first)
+        {
+            friend_list.SetActive(false);
+        }
+
+        is_first = false;
+
+        loading_anim.SetActive(false);
+        is_create_end = true;
     }
 }

@@ -50,12 +50,12 @@ public class grenade_boom : MonoBehaviour {
             }
 
 
-            // colliders holds the radius-3 overlap from the last non-wall collision and stays null
-            // until one happens. Only boxes still in unbroken_box_list move, so each name moves
-            // once.
+            // colliders holds the radius-3 overlap where the grenade explodes. Only boxes still in
+            // unbroken_box_list move, so each name moves once.
+            colliders = Physics2D.OverlapCircleAll(gameObject.transform.position, 3f);
             foreach (Collider2D collider2D in colliders)
             {
-                if (collider2D.tag == "box" && tcp_map.unbroken_box_list.Contains(collider2D.name) && collider2D != null)
+                if (collider2D != null && collider2D.tag == "box" && tcp_map.unbroken_box_list.Contains(collider2D.name))
                 {
 
                     tcp_map.broken_box_list.Add(collider2D.name);

@@ -87,10 +87,9 @@ public class lobby_btn : MonoBehaviour {
 	void Update()
 	{
 
-		// GetKey is true on every frame the key is held, so one long press can pass both checks
-		// and quit at once.
+		// GetKeyDown is true only on the frame the key goes down, so holding it counts once.
 		if (Application.platform == RuntimePlatform.Android)
-			if(Input.GetKey(KeyCode.Escape)) 
+			if(Input.GetKeyDown(KeyCode.Escape)) 
 				if (is_double_back == false)
 				{
 					//두번째 게임종료 체크
@@ -376,9 +375,9 @@ public class lobby_btn : MonoBehaviour {
 				f_game_f_list_content.GetComponent<RectTransform>().sizeDelta = new Vector2(320, arr.Length * 70);
 			}
 			f_game_f_list_scroll.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
-			load_anim.SetActive(false);
-			is_f_game_f_list_end = true;
 		}
+		load_anim.SetActive(false);
+		is_f_game_f_list_end = true;
 
 	}
 

@@ -189,6 +189,10 @@ public class login : MonoBehaviour {
 
 			guest_login();
 		}
+		else
+		{
+			loading_progress.transform.position = new Vector3(1000,1000,0);
+		}
 	}
 
 	IEnumerator Login()
@@ -230,6 +234,10 @@ public class login : MonoBehaviour {
 				GameObject nick_insert_set_active = GameObject.Find("Canvas").transform.Find("nick_insert").gameObject;
 				nick_insert_set_active.SetActive(true);
 			}
+		}
+		else if(www.text.Split(new string[] {"/"},System.StringSplitOptions.None).Length < 14)
+		{
+			GameObject.Find("Canvas").transform.Find("loading_progress").position = new Vector3(1000,1000,0);
 		}
 		else
 		{			

@@ -264,8 +264,8 @@ public class rank_detail : MonoBehaviour
                     {
                         Image obj = Instantiate(pie_img, pie_bg.transform);
                         obj.color = pie_color[i];
-                        // When every count is zero, total is 0 and the fill becomes NaN.
-                        obj.fillAmount = pie_values[i] / total;
+                        // When every count is zero, total is 0 and every slice is left empty.
+                        obj.fillAmount = total == 0 ? 0 : pie_values[i] / total;
                         obj.transform.rotation = Quaternion.Euler(new Vector3(0, 0, pos_z));
                         pos_z -= obj.fillAmount * 360;
                     }
@@ -369,7 +369,8 @@ public class rank_detail : MonoBehaviour
             WWW www = new WWW(g_data.server_rank_detail, form);
             yield return www;
             // The expected reply is slash-separated: level, play time in seconds, wins, losses
-            // and, for the own player, a history list. Missing fields throw out of the coroutine.
+            // and, for the own player, a history list. A failed request (empty reply) changes nothing.
+            if (www.text == string.Empty) break;
             string[] split = www.text.Split(new string[] { "/" }, System.StringSplitOptions.None);
 
             nickname.text = g_data.click_nick;
@@ -395,7 +396,7 @@ public class rank_detail : MonoBehaviour
             // history.
             if (g_data.click_nick != g_data.nick)
             {
-
+                content_active("detail");
                 rank_btn_gameobject.SetActive(false);
                 playtime_btn_gameobject.SetActive(false);
                 map_gameobject.SetActive(false);
@@ -409,6 +410,8 @@ public class rank_detail : MonoBehaviour
                 // and quotes are stripped. The date keeps month and day digits up to "@", and time
                 // keeps the part before ".".
                 string temp = split[4];
+                time_date.Clear(); rank_date.Clear(); time_rate.Clear(); rank_rate.Clear(); pie_values.Clear();
+                map_1 = map_2 = map_3 = map_4 = map_5 = 0;
                 temp = temp.Replace("[", string.Empty);
                 temp = temp.Replace("]", string.Empty);
                 temp = temp.Replace("\"", string.Empty);
@@ -469,8 +472,8 @@ public class rank_detail : MonoBehaviour
 
                     }
                 }
-                // The counts and pie_values are only ever added to, so a second load would
-                // duplicate the slices and counts. The pie is drawn only once anyway.
+                // The lists, counts and pie_values are emptied above, so each load starts afresh.
+                // The pie is drawn only once anyway.
                 all_game_count = map_1 + map_2 + map_3 + map_4 + map_5;
                 pie_values.Add(map_1);
                 pie_values.Add(map_2);

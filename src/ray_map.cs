@@ -20,11 +20,12 @@ public class ray_map : MonoBehaviour
     }
     private void OnDisable()
     {
-        // Destroys every laser this stage spawned.
+        // Destroys every laser this stage spawned, and forgets them so the next enable spawns anew.
         for (int i = 0; i < ray_list.Count; i++)
         {
             Destroy(ray_list[i]);
         }
+        ray_list.Clear();
     }
 
     // Update is called once per frame
@@ -36,9 +37,9 @@ public class ray_map : MonoBehaviour
             return;
         }
 
-        // ray_list is never shrunk, so destroyed lasers still count. Each case spawns only while
-        // fewer than its index plus one exist, so a ray_count held over many frames spawns one
-        // laser. If ray_count skips a value, that name is never used; if ray9 never spawns, only
+        // ray_list is emptied only when the stage is disabled, so destroyed lasers still count.
+        // Each case spawns only while fewer than its index plus one exist, so a ray_count held
+        // over many frames spawns one laser. If ray_count skips a value, that name is never used; if ray9 never spawns, only
         // OnDestroy stops the laser sound.
         switch (map.ray_count)
         {
@@ -151,6 +152,7 @@ public class ray_map : MonoBehaviour
             // roughly 84 seconds.
             ray.transform.Translate(new Vector3(-0.1f, 0));
             yield return new WaitForSeconds(0.3f);
+            if (ray == null) yield break;
             if (ray.transform.position.x < 77)
             {
                 if (ray.name == "ray9")

@@ -151,6 +151,7 @@ public class setting_btn : MonoBehaviour {
 			yield return new WaitForSeconds(1.0f);
 
 			guest_warning_obh.SetActive(false);
+			guset_delete_warning_text.text = warning_text;
 		}
 	}
 

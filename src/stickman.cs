@@ -470,6 +470,7 @@ public class stickman : MonoBehaviour
             if(ak47_count >= 3)
             {
                 weapon_number = 0;
+                ak47_count = 0;
             }
             is_ak47_shot = false;
         }

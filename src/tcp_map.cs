@@ -41,6 +41,9 @@ public class tcp_map : MonoBehaviour
     public Socket cb_socket;
 
     public byte[] receive_byte;
+    string receive_data = string.Empty;
+    bool is_receive_wait = false;
+    Decoder receive_decoder = Encoding.UTF8.GetDecoder();
 
     private bool is_first_obstacle = true;
 
@@ -106,7 +109,7 @@ public class tcp_map : MonoBehaviour
     public bool count_two = false;
     public bool count_one = false;
 
-    public Queue sound_queue = new Queue();
+    public Queue sound_queue = Queue.Synchronized(new Queue());
 
     public bool is_once_map_move_ok = false;
 
@@ -369,6 +372,7 @@ public class tcp_map : MonoBehaviour
             socket.EndConnect(ar);
             cb_socket = socket;
 
+            is_receive_wait = true;
             cb_socket.BeginReceive(receive_byte, 0, receive_byte.Length, 0, new AsyncCallback(receive_callback), cb_socket);
         }
         catch (SocketException se)
@@ -389,6 +393,9 @@ public class tcp_map : MonoBehaviour
 
     private void receive()
     {
+        // Only on a connected socket, and only once the last receive has been handled.
+        if (!socket.Connected || is_receive_wait) return;
+        is_receive_wait = true;
         socket.BeginReceive(receive_byte, 0, receive_byte.Length, 0, new AsyncCallback(receive_callback), socket);
     }
 
@@ -401,22 +408,28 @@ public class tcp_map : MonoBehaviour
 
             if (received > 0)
             {
-                string data = new UTF8Encoding().GetString(receive_byte, 0, received);
+                char[] chars = new char[receive_decoder.GetCharCount(receive_byte, 0, received)];
+                string data = receive_data + new string(chars, 0, receive_decoder.GetChars(receive_byte, 0, received, chars, 0));
                 g_debug.log("tcp_map ===> receive_callback --> receive_data", data);
 
-                if (data.StartsWith("@"))
+                // A frame is "@" + length + "#" + body; one not yet whole waits for the next read.
+                int second;
+                while (data.StartsWith("@") && (second = data.IndexOf("#")) > 0)
                 {
                     int first = 1;
-                    int second = data.IndexOf("#");
                     int length_int = -1;
 
                     int.TryParse(data.Substring(first, second - 1), out length_int);
+                    if (data.Length < second + 1 + length_int) break;
 
                     string length_String = data.Substring(second + 1, length_int);
+                    data = data.Substring(second + 1 + length_int);
 
                     receive_parse(length_String);
                 }
+                receive_data = data.StartsWith("@") ? data : string.Empty;
             }
+            is_receive_wait = false;
         }
         catch (SocketException se)
         {
@@ -424,6 +437,8 @@ public class tcp_map : MonoBehaviour
             {
                 TCP.connect_count++;
 
+                // A reset socket cannot connect again; a new one does.
+                socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 if (TCP.connect_count < 100)
                     connection();
             }
@@ -620,6 +635,7 @@ public class tcp_map : MonoBehaviour
                         dump_b++;
                 }
 
+                // A tie for the most wins has no winner, as when all three are equal.
                 if (dump_r > dump_g)
                 {
                     if (dump_r > dump_b)
@@ -630,6 +646,10 @@ public class tcp_map : MonoBehaviour
                     {
                         winner_name = dump_b_nick;
                     }
+                    else
+                    {
+                        winner_name = "Nothingness";
+                    }
                 }
 				else if (dump_g > dump_r)
 				{
@@ -637,12 +657,20 @@ public class tcp_map : MonoBehaviour
 					{
 						winner_name = dump_g_nick;
 					}
-					else
+					else if (dump_b > dump_g)
 					{
 						winner_name = dump_b_nick;
 					}
+					else
+					{
+						winner_name = "Nothingness";
+					}
 				}
-                else if (dump_r == dump_g && dump_g == dump_b)
+                else if (dump_b > dump_r)
+                {
+                    winner_name = dump_b_nick;
+                }
+                else
                 {
                     winner_name = "Nothingness";
                 }
@@ -982,7 +1010,7 @@ public class tcp_map : MonoBehaviour
 
                     float alltime = (float)playtime + (float)TCP.all_game_time;
 
-                    g_data.playtime = alltime.ToString();
+                    g_data.playtime = Convert.ToInt32(alltime).ToString();
 
                     g_data.save_data();
 

@@ -34,6 +34,11 @@ public class CombatTests
                 Until(() => !Me.is_ak47_shot, 4);
             }
             Assert.Equal(0, Me.weapon_number);
+            Do("touch stickman ak47_dump");
+            Do("click Main Camera/Canvas/joystick_bg/joystick Att");
+            Run(0.5);
+            Until(() => !Me.is_ak47_shot, 4);
+            Assert.Equal(1, Me.weapon_number);
 
             bot.Att = "t";
             Until(() => Find("enemy01").GetComponent<stickman>().isatt);
@@ -183,6 +188,19 @@ public class CombatTests
             Run(2.3);
             Assert.True(Sounds.danger_lauter_sound.isPlaying);
             Assert.Equal(3, Map.shake_map.transform.Cast<Transform>().Count(t => t.name == "grenade"));
+
+            Engine.OpenScene("startGame"); // a grenade that nothing touches goes off where it lies, then hides
+            Run(0.2);
+            (Map.grenade_pos, Me.room_name) = ("1", "shake");
+            Map.shake_map.SetActive(true);
+            Until(() => Engine.FindPath("box 55") != null, 5, "boxes");
+            Run(3.2);
+            Map.grenade_count = "30";
+            Run(0.1);
+            Transform alone = Grenade(30.5f).transform;
+            string near = Map.unbroken_box_list.First(b => Vector2.Distance(Find(b).transform.position, alone.position) <= 3f);
+            Until(() => !alone.gameObject.activeSelf, 8, "grenade hidden");
+            Assert.Contains(near, Map.broken_box_list);
         });
     }
 
@@ -211,6 +229,14 @@ public class CombatTests
             int hp = Me.hp;
             Run(0.1);
             Assert.Equal(hp, Me.hp);
+
+            Map.ray_map.SetActive(false);
+            Run(0.1);
+            Assert.Null(Engine.FindPath("ray0"));
+            Map.ray_map.SetActive(true);
+            Map.ray_count = 10;
+            Run(0.1);
+            Assert.NotNull(Engine.FindPath("ray0"));
         });
     }
 }

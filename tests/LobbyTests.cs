@@ -219,8 +219,13 @@ public class LobbyTests
         const string content = Bar + "/rank_list/rank_list_scroll/content";
         Until(() => Find(content).GetComponent<list_content>().is_finish);
         Transform mine = Find(content).transform.Cast<Transform>().First(r => r.Find("name").GetComponent<Text>().text == nick);
-        mine.GetComponent<MonoBehaviour>().GetType().GetMethod("on_click").Invoke(mine.GetComponent<MonoBehaviour>(), null);
-        Until(() => Text("Canvas/rank_detail/content/con_detail/lv") == "2");
+        for (int open = 0; open < 2; open++) // opened twice: the history is not counted twice
+        {
+            Do("click Canvas/rank_detail close");
+            mine.GetComponent<MonoBehaviour>().GetType().GetMethod("on_click").Invoke(mine.GetComponent<MonoBehaviour>(), null);
+            Until(() => Text("Canvas/rank_detail/content/con_detail/lv") == "2");
+            Run(0.5);
+        }
         Assert.Equal(("300s", "2 / 1", "66%"), (Text("Canvas/rank_detail/content/con_detail/playtime"), Text("Canvas/rank_detail/content/con_detail/score"), Text("Canvas/rank_detail/content/con_detail/rate")));
         Assert.False(Active("stickman"));
         Assert.Equal(("25%", "0%", "50%", "0%", "25%"), (Text("Canvas/rank_detail/content/con_map/map_1_rate"),
@@ -228,6 +233,7 @@ public class LobbyTests
             Text("Canvas/rank_detail/content/con_map/map_4_rate"), Text("Canvas/rank_detail/content/con_map/map_5_rate")));
         Do("click Canvas/rank_detail rank_click");
         var chart = Find("Canvas/rank_detail/content/con_rank/chart/chart_detail_rank/content").transform;
+        Assert.Equal(2, chart.childCount);
         Assert.Equal(("1201", "1003"), (chart.GetChild(0).Find("date").GetComponent<Text>().text, chart.GetChild(0).Find("stick/rank").GetComponent<Text>().text));
         Assert.Equal(100f, chart.GetChild(0).Find("stick").GetComponent<RectTransform>().sizeDelta.y);
         Do("click Canvas/rank_detail playtime_click");
@@ -247,6 +253,7 @@ public class LobbyTests
         other.GetComponent<MonoBehaviour>().GetType().GetMethod("on_click").Invoke(other.GetComponent<MonoBehaviour>(), null);
         Until(() => Text("Canvas/rank_detail/content/con_detail/nickname") == otherNick && Text("Canvas/rank_detail/content/con_detail/rate") != "");
         Assert.False(Active("Canvas/rank_detail/tabs/rank_btn"));
+        Assert.Equal((true, false), (Active("Canvas/rank_detail/content/con_detail"), Active("Canvas/rank_detail/content/con_map")));
         Do($"click {Bar} friend_add");
         Until(() => Active("Canvas/rank_detail/friend_add_result"));
         Assert.Equal("친구 신청 완료", Text("Canvas/rank_detail/friend_add_result/Text"));

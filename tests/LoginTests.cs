@@ -186,6 +186,43 @@ public class LoginTests
     }
 
     [Fact]
+    public void J2_J4_failed_replies_take_the_overlay_away_and_a_failed_sign_up_stays_on_login()
+    {
+        string dead = "http://127.0.0.1:1/x.php";
+        var (login, sign_up, ingame) = (g_data.server_log_in, g_data.server_sign_up, g_data.server_guest_ingame);
+        float Overlay() => Find("Canvas/loading_progress").transform.position.x;
+        try
+        {
+            string nick = Nick("fsu");
+            Open(google: "acct-" + nick);
+            Until(() => g_data.server_on_off == "on");
+            Do("click Canvas google_login");
+            Until(() => Active("Canvas/nick_insert"));
+            g_data.server_sign_up = dead;
+            Do("type Canvas/nick_insert/InputField " + nick);
+            Do("click Canvas nick_ok");
+            Until(() => Text("Canvas/nick_insert/nick_check_text") == "Sign Up Fail!");
+            Run(1.5);
+            Assert.Equal(("Login", 1000f), (Engine.SceneName, Overlay()));
+            Assert.Null(Account(nick));
+
+            g_data.server_log_in = dead;
+            Open(google: "acct-" + nick);
+            Until(() => g_data.server_on_off == "on");
+            Do("click Canvas google_login");
+            Assert.Equal(0f, Overlay());
+            Until(() => Overlay() == 1000f, 5, "overlay gone after a failed login");
+
+            g_data.server_guest_ingame = dead;
+            Open(prefs: p => (p["nick"], p["login_type"]) = (nick, "guest"));
+            Until(() => g_data.server_on_off == "on");
+            Do("click Canvas guest_login");
+            Until(() => Overlay() == 1000f, 5, "overlay gone after a failed guest login");
+        }
+        finally { (g_data.server_log_in, g_data.server_sign_up, g_data.server_guest_ingame) = (login, sign_up, ingame); }
+    }
+
+    [Fact]
     public void J5_loading_opens_the_target_after_its_wait_and_animates()
     {
         Open();

@@ -1,4 +1,7 @@
 // Jobs J21-J24: the match scene (startGame) joined from the ranked queue with a second player (Bot).
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -59,6 +62,76 @@ public class MatchTests
             Assert.False(Active("Main Camera/Canvas/receive_warning"));
         }
         Until(() => Engine.FindPath("enemy01") == null, what: "enemy removed");
+    }
+
+    static System.Net.Sockets.Socket Accept(TcpListener server)
+    {
+        var client = server.AcceptSocketAsync();
+        Until(() => client.IsCompleted, 5, "connect");
+        return client.Result;
+    }
+
+    static void Reset(System.Net.Sockets.Socket s) { s.LingerState = new LingerOption(true, 0); s.Close(); }
+
+    /// <summary>The game and map servers are the test's own sockets, so frames can arrive split, merged or reset.</summary>
+    [Fact]
+    public void J21_J24_frames_split_or_merged_two_leavers_a_rejoin_a_tie_and_reconnects()
+    {
+        var game = new TcpListener(IPAddress.Parse("127.0.0.2"), 4748);
+        var map = new TcpListener(IPAddress.Parse("127.0.0.2"), 4749);
+        game.Start();
+        map.Start();
+        try
+        {
+            Offline(() =>
+            {
+                var (g, m) = (Accept(game), Accept(map));
+                string Rec(string nick, string type, string colour) => $"{nick}/{type}/f/f/0/1,5,9/{colour}@@";
+                string Frame(string records) => "&" + records.Length + "*" + records;
+                string f = Frame(Rec("aa", "0", "B") + Rec("가나", "0", "Y"));
+                byte[] two = Encoding.UTF8.GetBytes(f + f); // two frames in one write, cut inside the second's 가
+                int cut = Encoding.UTF8.GetByteCount(f + f.Substring(0, f.IndexOf('가'))) + 1;
+                g.Send(two[..cut]);
+                Run(0.3);
+                g.Send(two[cut..]);
+                Until(() => Engine.FindPath("enemy02") != null, 5, "two enemies");
+                Assert.Equal(("aa", "가나"), (Find("enemy01/NAME").GetComponent<TextMesh>().text, Find("enemy02/NAME").GetComponent<TextMesh>().text));
+
+                g.Send(Encoding.UTF8.GetBytes(Frame(Rec("aa", "100", "B") + Rec("가나", "100", "Y"))));
+                Until(() => Engine.FindPath("enemy01") == null && Engine.FindPath("enemy02") == null, 5, "both leavers gone");
+
+                foreach (string type in new[] { "0", "100", "0", "0" })
+                {
+                    g.Send(Encoding.UTF8.GetBytes(Frame(Rec("cc", type, "R"))));
+                    Run(0.3);
+                }
+                Until(() => Engine.FindPath("enemy01") != null, 5, "rejoined");
+                Run(0.3);
+                Assert.Equal(new[] { "cc" }, Tcp.enemy_list);
+
+                Reset(g);
+                g = Accept(game);
+                g.Send(Encoding.UTF8.GetBytes(Frame(Rec("dd", "0", "G") + Rec("ee", "0", "Y"))));
+                Until(() => Tcp.enemy_list.Count == 3, 5, "after the reconnect");
+
+                Reset(m);
+                m = Accept(map);
+                string body = "0/-1/f/1//1:cc@2:dd@3:ee@4:ee@5:cc/4";
+                byte[] reply = Encoding.UTF8.GetBytes("@" + body.Length + "#" + body);
+                m.Send(reply[..8]);
+                Run(0.3);
+                m.Send(reply[8..]);
+                Until(() => Map.is_winner_select, 5, "result");
+                Assert.Equal("Nothingness", Map.winner_name);
+                g.Close();
+                m.Close();
+            });
+        }
+        finally
+        {
+            game.Stop();
+            map.Stop();
+        }
     }
 
     [Fact]
@@ -213,14 +286,15 @@ public class MatchTests
             Assert.Equal(("1003", "1", "0", 10 + 2 * t), (g_data.rating, g_data.win, g_data.lose, int.Parse(g_data.gold)));
             Assert.Equal(("2", (95 + t / 5 - 100).ToString()), (g_data.lv, g_data.exp));
 
-            (g_data.gold, g_data.exp, g_data.lv, g_data.playtime) = ("10", "0", "1", "0");
+            (g_data.gold, g_data.exp, g_data.lv) = ("10", "0", "1");
+            int before = int.Parse(g_data.playtime);
             g_data.friend_game_ing = true;
             Engine.OpenScene("startGame");
             Run(0.2);
             Tcp.all_game_time = 50;
             (Map.winner_name, Map.is_winner_select) = ("someone", true);
             Until(() => Engine.SceneName == "loading", 12);
-            t = (int)Math.Round(float.Parse(g_data.playtime));
+            t = int.Parse(g_data.playtime) - before;
             Assert.Equal(("1003", "1", "0", 10 + t, (t / 10).ToString()), (g_data.rating, g_data.win, g_data.lose, int.Parse(g_data.gold), g_data.exp));
             Assert.False(g_data.friend_game_ing);
         });

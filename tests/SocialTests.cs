@@ -88,6 +88,24 @@ public class SocialTests
     }
 
     [Fact]
+    public void J14_J16_without_friends_the_lists_finish_loading_and_reload_later()
+    {
+        string nick = GuestToLobby();
+        Until(() => !Active(Bar + "/friend_list"), what: "first load");
+        Assert.False(Active(Bar + "/friend_list/loading_anim"));
+        string friend = Nick("lat");
+        Post("guest_overlap.php", ("nick", friend));
+        Befriend(friend, nick);
+        Do($"click {Bar} friend_list_btn_click");
+        Until(() => Engine.FindPath(Bar + "/friend_list/list/friend_content/" + friend) != null, what: "reload");
+
+        Post("friend_delete.php", ("id", nick), ("friend", friend));
+        Do($"click {Bar} friend_game_start");
+        Until(() => Find(Bar).GetComponent<lobby_btn>().is_f_game_f_list_end, what: "room list end");
+        Assert.False(Active(Room + "/load_anim"));
+    }
+
+    [Fact]
     public void J15_friend_search_requests_cancel_accept_and_refuse()
     {
         string friend = Nick("fnd"), sender = Nick("snd"), refused = Nick("rfs"), existing = Nick("old");
@@ -164,6 +182,7 @@ public class SocialTests
         Until(() => Engine.FindPath(Room + "/in_list/content/" + c.Nick) != null);
         c.Say($"*no/{c.Nick}/{roomNo}");
         Until(() => Engine.FindPath(Room + "/in_list/content/" + c.Nick) == null);
+        c.Say($"*no/{c.Nick}/{roomNo}"); // no row left: the invite handler goes on to the chat below
 
         Do($"type {Room}/chat_input 다들 모여");
         Do($"click {Bar} friend_game_chat_send");
@@ -237,8 +256,11 @@ public class SocialTests
     {
         GuestToLobby();
         Engine.PressKey(KeyCode.Escape);
+        Run(0.001);
+        Engine.PressKey(KeyCode.Escape); // held over a second frame
         Run(0.1);
         Assert.True(Active("Canvas/quit_msg"));
+        Assert.False(Engine.QuitRequested);
         Run(1.6);
         Assert.False(Active("Canvas/quit_msg"));
         Assert.False(Engine.QuitRequested);

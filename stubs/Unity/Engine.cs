@@ -70,7 +70,9 @@ namespace UnityEngine
 
         /// <summary>Holds a key down for the next frame.</summary>
         public static void PressKey(KeyCode key) => keys.Add(key);
-        internal static bool KeyHeld(KeyCode key) => keys.Contains(key);
+        /// <summary>Held this frame and not the frame before.</summary>
+        internal static bool KeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
+        static HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
 
         static readonly Stopwatch wall = Stopwatch.StartNew();
         static double lastFrame;
@@ -128,6 +130,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour m in Live()) Send(m, "Update");
             StepCoroutines();
+            lastKeys = new HashSet<KeyCode>(keys);
             keys.Clear();
             EndOfFrame();
         }
@@ -243,7 +246,7 @@ namespace UnityEngine
             if (building) return;
             foreach (GameObject g in Walk(top).ToList())
             {
-                if (!g.activeSelfValue) continue;
+                if (!g.activeSelfValue && g != top) continue;
                 if (!ChainActive(g, top)) continue;
                 foreach (Component c in g.components.ToList())
                     if (c is MonoBehaviour m && m.enabledValue && !m.destroyed)
@@ -440,6 +443,7 @@ namespace UnityEngine
             lock (pendingDestroy) pendingDestroy.Clear();
             lock (posted) posted.Clear();
             keys.Clear();
+            lastKeys.Clear();
             pendingScene = null;
             QuitRequested = false;
         }

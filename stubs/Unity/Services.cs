@@ -52,7 +52,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => Engine.KeyHeld(key);
+        public static bool GetKeyDown(KeyCode key) => Engine.KeyDown(key);
     }
 
     public static class Debug
