@@ -81,7 +81,7 @@ public class TCP_Client : MonoBehaviour
 
     public string out_enemy_name = string.Empty;
     public Queue<string> out_enemy_q = new Queue<string>();
-    bool is_receive_wait = false;
+    bool is_receive_wait = true; // until connection_callback begins the first receive
     Decoder receive_decoder = Encoding.UTF8.GetDecoder();
 
     void Start()
@@ -420,10 +420,13 @@ public class TCP_Client : MonoBehaviour
 
     private void receive()
     {
-        // A fixed step begins a receive only once the socket is connected and the last receive has
-        // been handled, so one receive at a time fills receive_byte.
-        if (!socket.Connected || is_receive_wait) return;
-        is_receive_wait = true;
+        // Called by a fixed step and after a read: a receive begins only once the socket has connected
+        // and the last receive has been handled, so one receive at a time fills receive_byte.
+        lock (game_q)
+        {
+            if (is_receive_wait) return;
+            is_receive_wait = true;
+        }
         socket.BeginReceive(receive_byte, 0, receive_byte.Length, SocketFlags.None, new AsyncCallback(receive_callback), socket);
     }
 
@@ -476,6 +479,8 @@ public class TCP_Client : MonoBehaviour
                 g_debug.log("tcp_client ===> receive() ---> rtt_time", System.DateTime.Now.ToString("hh.mm.ss.ffff"));
             }
             is_receive_wait = false;
+            // The next receive begins at once, so one is waiting when the server resets the socket.
+            if (rcv_size != 0) receive();
 
         }
         catch (SocketException e)

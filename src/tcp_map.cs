@@ -42,7 +42,7 @@ public class tcp_map : MonoBehaviour
 
     public byte[] receive_byte;
     string receive_data = string.Empty;
-    bool is_receive_wait = false;
+    bool is_receive_wait = true; // until connection_callback begins the first receive
     Decoder receive_decoder = Encoding.UTF8.GetDecoder();
 
     private bool is_first_obstacle = true;
@@ -393,9 +393,12 @@ public class tcp_map : MonoBehaviour
 
     private void receive()
     {
-        // Only on a connected socket, and only once the last receive has been handled.
-        if (!socket.Connected || is_receive_wait) return;
-        is_receive_wait = true;
+        // Only once the socket has connected and the last receive has been handled.
+        lock (sound_queue)
+        {
+            if (is_receive_wait) return;
+            is_receive_wait = true;
+        }
         socket.BeginReceive(receive_byte, 0, receive_byte.Length, 0, new AsyncCallback(receive_callback), socket);
     }
 
@@ -430,6 +433,8 @@ public class tcp_map : MonoBehaviour
                 receive_data = data.StartsWith("@") ? data : string.Empty;
             }
             is_receive_wait = false;
+            // The next receive begins at once, so one is waiting when the server resets the socket.
+            if (received > 0) receive();
         }
         catch (SocketException se)
         {
@@ -826,7 +831,8 @@ public class tcp_map : MonoBehaviour
         if (!sound_stick.gamming_bgm.isPlaying)
             sound_stick.gamming_bgm_start();
 
-        charactor_rest();
+        // The character is reset, and the controls locked, once per map with its move below; the
+        // move's coroutine unlocks them.
 
         title.enabled = false;
 
@@ -835,6 +841,7 @@ public class tcp_map : MonoBehaviour
             case "1":
                 if (!is_dark_move)
                 {
+                    charactor_rest();
                     stickman.room_name = "dark";
                     map_active(1);
                     StartCoroutine("Corutins", "dark_map_move");
@@ -846,6 +853,7 @@ public class tcp_map : MonoBehaviour
             case "2":
                 if (!is_obstacle_move)
                 {
+                    charactor_rest();
                     stickman.room_name = "obstacle";
                     map_active(2);
                     StartCoroutine("Corutins", "obstacle_map_move");
@@ -857,6 +865,7 @@ public class tcp_map : MonoBehaviour
             case "3":
                 if (!is_shake_move)
                 {
+                    charactor_rest();
                     stickman.room_name = "shake";
                     map_active(3);
                     StartCoroutine("Corutins", "shake_map_move");
@@ -868,6 +877,7 @@ public class tcp_map : MonoBehaviour
             case "4":
                 if (!is_press_move)
                 {
+                    charactor_rest();
                     stickman.room_name = "press";
                     map_active(4);
                     StartCoroutine("Corutins", "press_map_move");
@@ -879,6 +889,7 @@ public class tcp_map : MonoBehaviour
             case "5":
                 if (!is_ray_move)
                 {
+                    charactor_rest();
                     stickman.room_name = "ray";
                     map_active(5);
                     StartCoroutine("Corutins", "ray_map_move");

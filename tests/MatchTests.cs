@@ -71,11 +71,17 @@ public class MatchTests
         return client.Result;
     }
 
-    static void Reset(System.Net.Sockets.Socket s) { s.LingerState = new LingerOption(true, 0); s.Close(); }
+    /// <summary>Resets the connection between frames, so the client's waiting receive (not a send) meets the reset.</summary>
+    static void Reset(System.Net.Sockets.Socket s)
+    {
+        s.LingerState = new LingerOption(true, 0);
+        s.Close();
+        Thread.Sleep(200);
+    }
 
     /// <summary>The game and map servers are the test's own sockets, so frames can arrive split, merged or reset.</summary>
     [Fact]
-    public void J21_J24_frames_split_or_merged_two_leavers_a_rejoin_a_tie_and_reconnects()
+    public void J21_J24_frames_split_or_merged_two_leavers_a_rejoin_a_long_map_start_a_tie_and_reconnects()
     {
         var game = new TcpListener(IPAddress.Parse("127.0.0.2"), 4748);
         var map = new TcpListener(IPAddress.Parse("127.0.0.2"), 4749);
@@ -111,13 +117,22 @@ public class MatchTests
 
                 Reset(g);
                 g = Accept(game);
-                g.Send(Encoding.UTF8.GetBytes(Frame(Rec("dd", "0", "G") + Rec("ee", "0", "Y"))));
-                Until(() => Tcp.enemy_list.Count == 3, 5, "after the reconnect");
+                g.Send(Encoding.UTF8.GetBytes(Frame(Rec("dd", "0", "G") + Rec("ee", "0", "Y")) + Frame(Rec("dd", "0", "G") + Rec("ee", "0", "Y"))));
+                Until(() => Engine.FindPath("enemy03") != null, 5, "after the reconnect");
 
                 Reset(m);
                 m = Accept(map);
+                string Reply(string text) => "@" + text.Length + "#" + text;
+                for (int i = 0; i < 6; i++) // the server stays at distance 0 past the move's 1 s wait
+                {
+                    m.Send(Encoding.UTF8.GetBytes(Reply("1/0/t/0/1.5/0/0")));
+                    Run(0.3);
+                }
+                m.Send(Encoding.UTF8.GetBytes(Reply("1/-1/f/0/1.5/0/0")));
+                Until(() => Me.room_name == "dark" && !Map.joy_stick_sc.is_map_move, 3, "controls after the move");
+
                 string body = "0/-1/f/1//1:cc@2:dd@3:ee@4:ee@5:cc/4";
-                byte[] reply = Encoding.UTF8.GetBytes("@" + body.Length + "#" + body);
+                byte[] reply = Encoding.UTF8.GetBytes(Reply(body));
                 m.Send(reply[..8]);
                 Run(0.3);
                 m.Send(reply[8..]);
