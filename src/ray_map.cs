@@ -39,8 +39,8 @@ public class ray_map : MonoBehaviour
 
         // ray_list is emptied only when the stage is disabled, so destroyed lasers still count.
         // Each case spawns only while fewer than its index plus one exist, so a ray_count held
-        // over many frames spawns one laser. If ray_count skips a value, that name is never used; if ray9 never spawns, only
-        // OnDestroy stops the laser sound.
+        // over many frames spawns one laser. If ray_count skips a value, that name is never used;
+        // if ray9 never spawns, only OnDestroy stops the laser sound.
         switch (map.ray_count)
         {
             case 10:

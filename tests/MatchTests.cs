@@ -64,7 +64,7 @@ public class MatchTests
         Until(() => Engine.FindPath("enemy01") == null, what: "enemy removed");
     }
 
-    static System.Net.Sockets.Socket Accept(TcpListener server)
+    static Socket Accept(TcpListener server)
     {
         var client = server.AcceptSocketAsync();
         Until(() => client.IsCompleted, 5, "connect");
@@ -72,7 +72,7 @@ public class MatchTests
     }
 
     /// <summary>Resets the connection between frames, so the client's waiting receive (not a send) meets the reset.</summary>
-    static void Reset(System.Net.Sockets.Socket s)
+    static void Reset(Socket s)
     {
         s.LingerState = new LingerOption(true, 0);
         s.Close();

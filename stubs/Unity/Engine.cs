@@ -32,6 +32,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly Queue<Action> posted = new Queue<Action>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
         static string pendingScene;
         static bool building;
         internal static float time, fixedTime, deltaTime, unscaledDelta;
@@ -72,7 +73,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => keys.Add(key);
         /// <summary>Held this frame and not the frame before.</summary>
         internal static bool KeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
-        static HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
 
         static readonly Stopwatch wall = Stopwatch.StartNew();
         static double lastFrame;
@@ -130,7 +130,8 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour m in Live()) Send(m, "Update");
             StepCoroutines();
-            lastKeys = new HashSet<KeyCode>(keys);
+            lastKeys.Clear();
+            lastKeys.UnionWith(keys);
             keys.Clear();
             EndOfFrame();
         }
