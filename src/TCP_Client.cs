@@ -496,6 +496,10 @@ public class TCP_Client : MonoBehaviour
                 }
             }
         }
+        catch (System.ObjectDisposedException)
+        {
+            // The socket was closed by OnDestroy after the read; no next receive.
+        }
     }
 
 

@@ -448,6 +448,10 @@ public class tcp_map : MonoBehaviour
                     connection();
             }
         }
+        catch (System.ObjectDisposedException)
+        {
+            // The socket was closed by OnDestroy after the read; no next receive.
+        }
     }
 
     /// <summary>
