@@ -450,19 +450,19 @@ public class TCP_Client : MonoBehaviour
                     // Incoming frames from the server start with "&", then the body length, then "*",
                     // then the body. Text that starts any other way is dropped, but it still counts as
                     // a receive below. A frame not yet whole waits in receive_data for the next read.
-                    int andloc_num;
-                    while (receive_data.StartsWith("&") && (andloc_num = receive_data.IndexOf("*")) > 0)
+                    int second;
+                    while (receive_data.StartsWith("&") && (second = receive_data.IndexOf("*")) > 0)
                     {
-                        int localloc_num = 1;
+                        int first = 1;
                         int msg_length = -1;
-                        // The count is read as andloc_num - 1 characters starting at index 1, which is
+                        // The count is read as second - 1 characters starting at index 1, which is
                         // exactly the digits between "&" and "*". For "&12*abc" the "*" is at index 3,
                         // so 2 characters ("12") are read. If the parse fails, msg_length becomes 0
                         // and the Substring on the next line returns an empty body.
-                        int.TryParse(receive_data.Substring(localloc_num, andloc_num - 1), out msg_length);
-                        if (receive_data.Length < andloc_num + 1 + msg_length) break;
-                        string msg = receive_data.Substring(andloc_num + 1, msg_length);
-                        receive_data = receive_data.Substring(andloc_num + 1 + msg_length);
+                        int.TryParse(receive_data.Substring(first, second - 1), out msg_length);
+                        if (receive_data.Length < second + 1 + msg_length) break;
+                        string msg = receive_data.Substring(second + 1, msg_length);
+                        receive_data = receive_data.Substring(second + 1 + msg_length);
 
                         this.enemy_respone(msg);
 
@@ -649,8 +649,8 @@ public class TCP_Client : MonoBehaviour
         // queued.
         if (enemy_list.Contains(id))
         {
-            string oder = (id + "/" + type + "/" + jump + "/" + att + "/" + weapon + "/" + color);
-            game_q.Enqueue(oder);
+            string order = (id + "/" + type + "/" + jump + "/" + att + "/" + weapon + "/" + color);
+            game_q.Enqueue(order);
         }
         else
         {

@@ -166,7 +166,7 @@ public class tcp_map : MonoBehaviour
             }
 
             if (is_box_broken)
-                box_broekn();
+                box_broken();
         }
 
         if (sound_queue.Count != 0)
@@ -425,10 +425,10 @@ public class tcp_map : MonoBehaviour
                     int.TryParse(data.Substring(first, second - 1), out length_int);
                     if (data.Length < second + 1 + length_int) break;
 
-                    string length_String = data.Substring(second + 1, length_int);
+                    string msg = data.Substring(second + 1, length_int);
                     data = data.Substring(second + 1 + length_int);
 
-                    receive_parse(length_String);
+                    receive_parse(msg);
                 }
                 receive_data = data.StartsWith("@") ? data : string.Empty;
             }
@@ -464,26 +464,26 @@ public class tcp_map : MonoBehaviour
     {
         g_debug.log("tcp_map ===> receive_parse -->data", data);
 
-        string[] emember = data.Split(new string[] { "/" }, StringSplitOptions.None);
+        string[] data_split = data.Split(new string[] { "/" }, StringSplitOptions.None);
 
         // 0. map number
-        map_number = emember[0];
-		server_map_number = emember[0];
+        map_number = data_split[0];
+		server_map_number = data_split[0];
 
-        if (emember[5] != "0" && emember[6] != "0")
+        if (data_split[5] != "0" && data_split[6] != "0")
         {
-            map_vs_winner = emember[5];
-            room_member_count = emember[6];
+            map_vs_winner = data_split[5];
+            room_member_count = data_split[6];
         }
 
-        switch (emember[0])
+        switch (data_split[0])
 		{
             case "1": // 암흑맵(아이템)
                 if (!is_ak47_pos_first && !g_data.is_ingame)
                 { 
-					if (emember[4] != string.Empty)
+					if (data_split[4] != string.Empty)
 					{
-						float.TryParse(emember[4], out ak47_pos_x);
+						float.TryParse(data_split[4], out ak47_pos_x);
 						is_ak47_pos_first = true;
 
 						is_ak47_create = true;
@@ -492,7 +492,7 @@ public class tcp_map : MonoBehaviour
                 break;
 
             case "2": // 장애물맵
-				string[] iron_split_data = emember[4].Split(new string[] { "%" }, StringSplitOptions.None);
+				string[] iron_split_data = data_split[4].Split(new string[] { "%" }, StringSplitOptions.None);
 
 				if (iron_split_data[0] == "0")
                 {
@@ -524,9 +524,9 @@ public class tcp_map : MonoBehaviour
                 break;
 
 			case "3": // 지진맵(alpha)
-				if (emember[4] != string.Empty)
+				if (data_split[4] != string.Empty)
 				{
-					string[] dump_split_box = emember[4].Split(new string[] { "%" }, StringSplitOptions.None);
+					string[] dump_split_box = data_split[4].Split(new string[] { "%" }, StringSplitOptions.None);
 
 					if (dump_split_box[2] != string.Empty)
 					{
@@ -547,9 +547,9 @@ public class tcp_map : MonoBehaviour
 				break;
 
             case "4": // 누르기맵(iron)
-                if (emember[4] != "0" && emember[4] != string.Empty)
+                if (data_split[4] != "0" && data_split[4] != string.Empty)
                 {
-                    int.TryParse(emember[4], out press_count);
+                    int.TryParse(data_split[4], out press_count);
 
                     if (!is_iron_playing)
                     {
@@ -560,16 +560,16 @@ public class tcp_map : MonoBehaviour
                 break;
 
             case "5": // 광선맵(sensor)
-                if (emember[4] != "0" && emember[4] != string.Empty)
+                if (data_split[4] != "0" && data_split[4] != string.Empty)
                 {
-                    int.TryParse(emember[4], out ray_count);
+                    int.TryParse(data_split[4], out ray_count);
                 }
                 break;
             
 		}
         
         // 1. 4초 카운트 비긴		
-		float return_distance = float.Parse(emember[1]);
+		float return_distance = float.Parse(data_split[1]);
 
 		if (5.5f <= return_distance)
 			game_count = 6;
@@ -590,7 +590,7 @@ public class tcp_map : MonoBehaviour
         
 
       // 2. is_move_ok -> move
-        switch (emember[2])
+        switch (data_split[2])
 		{
 			case "f":
 				is_map_move_ok = false;
@@ -612,7 +612,7 @@ public class tcp_map : MonoBehaviour
 		}
 
 
-        winner_name = emember[3];
+        winner_name = data_split[3];
 
         if (winner_name != "0" && winner_name != "1" && winner_name != "2")
         {
@@ -620,7 +620,7 @@ public class tcp_map : MonoBehaviour
         }
         else
         {
-            if (emember[5] != "0")
+            if (data_split[5] != "0")
             {
                 int dump_r = 0;
                 int dump_g = 0;
@@ -1238,7 +1238,7 @@ public class tcp_map : MonoBehaviour
 		}
     }
 
-    private void box_broekn()
+    private void box_broken()
     {
         string[] dump_split = broken_box_numbers.Split(new string[] { "_" }, StringSplitOptions.None);
 
