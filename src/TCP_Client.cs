@@ -347,7 +347,6 @@ public class TCP_Client : MonoBehaviour
         try
         {
             Socket s = (Socket)ar.AsyncState;
-            var dd = (IPEndPoint)s.RemoteEndPoint;
             s.EndConnect(ar);
             this.cb_socket = s;
 
@@ -388,8 +387,7 @@ public class TCP_Client : MonoBehaviour
 
                 string T_position_str = T_position.ToString("G4");
 
-                string data = null;
-                data = g_data.nick + "/" + r_type(stickman.type) + "/" + r_bool(stickman.isjump) + "/" + r_bool(stickman.isatt) + "/" + stickman.weapon_number
+                string data = g_data.nick + "/" + r_type(stickman.type) + "/" + r_bool(stickman.isjump) + "/" + r_bool(stickman.isatt) + "/" + stickman.weapon_number
                          + "/" + custom_info + "/" + send_count;
 
                 // The length header counts UTF-16 characters of data, not encoded bytes. A
@@ -415,7 +413,6 @@ public class TCP_Client : MonoBehaviour
 
     private void send_callback(IAsyncResult ar)
     {
-        string data = (string)ar.AsyncState;
     }
 
     private void receive()
@@ -697,13 +694,12 @@ public class TCP_Client : MonoBehaviour
 
     private string r_bool(bool data)
     {
-        bool b_t = true;
         string result = string.Empty;
         if (data == false)
         {
             result = "f";
         }
-        else if (data == b_t)
+        else if (data == true)
         {
             result = "t";
         }
@@ -719,9 +715,7 @@ public class TCP_Client : MonoBehaviour
 
         string[] split_str = str.Split(',');
 
-        Vector3 result = new Vector3(float.Parse(split_str[0]), float.Parse(split_str[1]), float.Parse(split_str[2]));
-
-        return result;
+        return new Vector3(float.Parse(split_str[0]), float.Parse(split_str[1]), float.Parse(split_str[2]));
     }
 
     //소켓으로 얻은 색상을 구조체로 리턴해 my에 해당 값을 넣는다.
@@ -845,8 +839,7 @@ public class TCP_Client : MonoBehaviour
     float ran_float(float start, float end)
     {
         // The float overload of Random.Range includes both end values.
-        float ran = UnityEngine.Random.Range(start, end);
-        return ran;
+        return UnityEngine.Random.Range(start, end);
     }
     void OnDestroy()
     {

@@ -87,7 +87,6 @@ public class chat : MonoBehaviour
         {
 
             Socket socket = (Socket)ar.AsyncState;
-            System.Net.IPEndPoint remote = (System.Net.IPEndPoint)socket.RemoteEndPoint;
             socket.EndConnect(ar);
 
             cb_socket = socket;
@@ -209,7 +208,6 @@ public class chat : MonoBehaviour
 
     void send_callback(IAsyncResult ar) //서버로 전송했을 때 호출되는 함수
     {
-        string msg = (string)ar.AsyncState;
     }
 
     void receive()

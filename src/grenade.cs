@@ -23,7 +23,6 @@ public class grenade : MonoBehaviour {
             // Find returns the first object with that name, so player and enemy names must be
             // unique.
             GameObject player = GameObject.Find(collision.gameObject.name);
-            Transform weapon_point = player.transform.Find("weapon_point");
             player.GetComponent<stickman>().weapon_number = 2;
 
             gameObject.transform.parent = player.transform;

@@ -335,16 +335,13 @@ public class rank_detail : MonoBehaviour
     /// </summary>
     public float rank_stick_size(int rating)
     {
-        float rate = rating / 10;
-        return rate;
+        return rating / 10;
 
     }
 
     public float time_stick_size(int time)
     {
-        float rate = time / 10;
-
-        return rate;
+        return time / 10;
     }
 
 

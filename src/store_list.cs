@@ -80,7 +80,7 @@ public class store_list : MonoBehaviour {
                 // must be the same length.
                 for (int i = 0; i < g_store.hat_name.Length; i++)
                 {
-                    GameObject add_item = Instantiate(content_item_pref, Content.transform) as GameObject;
+                    GameObject add_item = Instantiate(content_item_pref, Content.transform);
                     add_item.transform.Find("item_name").GetComponent<Text>().text = g_store.hat_name[i];
                     add_item.transform.Find("item_price").GetComponent<Text>().text = g_store.hat_price[i];
                     add_item.transform.Find("item_img").GetComponent<Image>().sprite = g_store.hat_img_list[i];
@@ -90,7 +90,7 @@ public class store_list : MonoBehaviour {
             case "glasses":
                 for (int i = 0; i < g_store.glasses_name.Length; i++)
                 {
-                    GameObject add_item = Instantiate(content_item_pref, Content.transform) as GameObject;
+                    GameObject add_item = Instantiate(content_item_pref, Content.transform);
                     add_item.transform.Find("item_name").GetComponent<Text>().text = g_store.glasses_name[i];
                     add_item.transform.Find("item_price").GetComponent<Text>().text = g_store.glasses_price[i];
                     add_item.transform.Find("item_img").GetComponent<Image>().sprite = g_store.glasses_img_list[i];
@@ -100,7 +100,7 @@ public class store_list : MonoBehaviour {
             case "shoes":
                 for (int i = 0; i < g_store.shoes_name.Length; i++)
                 {
-                    GameObject add_item = Instantiate(content_item_pref, Content.transform) as GameObject;
+                    GameObject add_item = Instantiate(content_item_pref, Content.transform);
                     add_item.transform.Find("item_name").GetComponent<Text>().text = g_store.shoes_name[i];
                     add_item.transform.Find("item_price").GetComponent<Text>().text = g_store.shoes_price[i];
                     add_item.transform.Find("item_img").GetComponent<Image>().sprite = g_store.shoes_img_list[i];

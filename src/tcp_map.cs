@@ -343,7 +343,6 @@ public class tcp_map : MonoBehaviour
 
     private void send_callback(IAsyncResult ar)
     {
-        string length_data = (string)ar.AsyncState;
     }
 
     private void connection()
@@ -368,7 +367,6 @@ public class tcp_map : MonoBehaviour
         try
         {
             var socket = (Socket)ar.AsyncState;
-            var endpoint = (IPEndPoint)socket.RemoteEndPoint;
             socket.EndConnect(ar);
             cb_socket = socket;
 
@@ -1023,7 +1021,7 @@ public class tcp_map : MonoBehaviour
 
                     int.TryParse(g_data.playtime, out playtime);
 
-                    float alltime = (float)playtime + (float)TCP.all_game_time;
+                    float alltime = playtime + TCP.all_game_time;
 
                     g_data.playtime = Convert.ToInt32(alltime).ToString();
 
@@ -1187,12 +1185,10 @@ public class tcp_map : MonoBehaviour
 
 	private void joy_stick_enable(bool bl)
 	{
-		bool torf = true;
-
 		if (bl == false)
 		{
 		}
-		else if (bl == torf)
+		else if (bl == true)
 		{
 		}
 	}
