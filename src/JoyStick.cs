@@ -83,7 +83,7 @@ public class JoyStick : MonoBehaviour
                 }
                 else
                 {
-                    Player.transform.Translate(Vector3.left * Time.deltaTime * 3.0f);
+                    Player.transform.Translate(Vector3.left * Time.deltaTime * moveSpeed);
                 }
             }
             else if (JoyVec.x > 0)
@@ -95,7 +95,7 @@ public class JoyStick : MonoBehaviour
                 }
                 else
                 {
-                    Player.transform.Translate(Vector3.right * Time.deltaTime * 3.0f);
+                    Player.transform.Translate(Vector3.right * Time.deltaTime * moveSpeed);
                 }
             }
         }
