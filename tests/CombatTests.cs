@@ -1,4 +1,4 @@
-// Jobs J25-J26: combat and the map hazards, in a match with a second player (Bot), and the rules they rest on
+// Combat and the map hazards, in a match with a second player (Bot), and the rules they rest on
 // in a match scene whose servers do not answer (nothing moves the maps but the test).
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ public class CombatTests
     static int Bullets => Engine.Roots.Count(r => r.name == "bullet(Clone)");
 
     [Fact]
-    public void J25_facing_rifle_melee_bullet_and_death_in_a_match()
+    public void Facing_rifle_melee_bullet_and_death_in_a_match()
     {
         var (nick, bot) = Queue();
         using (bot)
@@ -60,7 +60,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J26_mace_boxes_grenades_walls_and_lasers_in_a_match()
+    public void Mace_boxes_grenades_walls_and_lasers_in_a_match()
     {
         var (nick, bot) = Queue();
         using (bot)

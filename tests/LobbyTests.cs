@@ -1,4 +1,4 @@
-// Jobs J6-J12: the lobby's profile, settings, notices, service center, closet, ranking and rank detail.
+// The lobby's profile, settings, notices, service center, closet, ranking and rank detail.
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +29,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J6_profile_texts_worn_items_and_music()
+    public void Profile_texts_worn_items_and_music()
     {
         string nick = SeededGuest();
         Assert.Equal(("2", "150 / 200", "1000", "70"), (Text("Canvas/default_ui/lv_text"), Text("Canvas/default_ui/exp_text"),
@@ -42,7 +42,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J7_settings_toggles_are_saved_restored_and_accounts_leave()
+    public void Settings_toggles_are_saved_restored_and_accounts_leave()
     {
         SeededGuest();
         Do($"click {Bar} enter_setting");
@@ -93,7 +93,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J8_notices_list_without_the_status_entry_and_show_details()
+    public void Notices_list_without_the_status_entry_and_show_details()
     {
         lock (Server.Data) Server.Data.notices.Add(new Notice { number = 911, title = "점검 안내", content = "내일 점검합니다" });
         try
@@ -112,7 +112,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J9_service_center_sends_inquiries_and_shows_answers()
+    public void Service_center_sends_inquiries_and_shows_answers()
     {
         string nick = SeededGuest();
         const string sc = "Canvas/setting_bg/service_center";
@@ -148,7 +148,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J10_closet_lists_owned_items_by_type_and_wears_them()
+    public void Closet_lists_owned_items_by_type_and_wears_them()
     {
         SeededGuest();
         Do("click Canvas/closet_ui enter_closet");
@@ -171,7 +171,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J11_ranking_rows_own_row_zero_ratings_and_move_top()
+    public void Ranking_rows_own_row_zero_ratings_and_move_top()
     {
         string zero = Nick("zro");
         Post("guest_overlap.php", ("nick", zero));
@@ -205,7 +205,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J12_rank_detail_of_oneself_and_of_another_with_friend_request()
+    public void Rank_detail_of_oneself_and_of_another_with_friend_request()
     {
         Post("guest_overlap.php", ("nick", Nick("oth")));
         string nick = SeededGuest();

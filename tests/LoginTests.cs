@@ -1,4 +1,4 @@
-// Jobs J1-J5: the Login and loading scenes, and the profile kept in PlayerPrefs.
+// The Login and loading scenes, and the profile kept in PlayerPrefs.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -30,7 +30,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J1_login_screen_music_version_notice_ticker_and_server_off()
+    public void Login_screen_music_version_notice_ticker_and_server_off()
     {
         lock (Server.Data)
         {
@@ -69,7 +69,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J2_new_guest_gets_defaults_and_reaches_the_lobby()
+    public void New_guest_gets_defaults_and_reaches_the_lobby()
     {
         string nick = GuestToLobby();
         PlayerPrefs.Reload();
@@ -101,7 +101,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J3_returning_guest_lobby_penalty_reinsert_and_deleted_account()
+    public void Returning_guest_lobby_penalty_reinsert_and_deleted_account()
     {
         string nick = GuestToLobby();
         Dictionary<string, string> saved = null;
@@ -149,7 +149,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J4_google_sign_up_login_guest_link_and_failed_sign_in()
+    public void Google_sign_up_login_guest_link_and_failed_sign_in()
     {
         string nick = GoogleToLobby();
         Assert.Equal(("google", nick), (PlayerPrefs.GetString("login_type"), Account(nick).nick));
@@ -186,7 +186,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J2_J4_failed_replies_take_the_overlay_away_and_a_failed_sign_up_stays_on_login()
+    public void Failed_replies_take_the_overlay_away_and_a_failed_sign_up_stays_on_login()
     {
         string dead = "http://127.0.0.1:1/x.php";
         var (login, sign_up, ingame) = (g_data.server_log_in, g_data.server_sign_up, g_data.server_guest_ingame);
@@ -223,7 +223,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J5_loading_opens_the_target_after_its_wait_and_animates()
+    public void Loading_opens_the_target_after_its_wait_and_animates()
     {
         Open();
         g_data.target_scene = "Login";

@@ -1,4 +1,4 @@
-// Jobs J21-J24: the match scene (startGame) joined from the ranked queue with a second player (Bot).
+// The match scene (startGame) joined from the ranked queue with a second player (Bot).
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -39,7 +39,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J21_join_colours_enemy_sync_wifi_fps_and_a_leaving_player()
+    public void Join_colours_enemy_sync_wifi_fps_and_a_leaving_player()
     {
         var (nick, bot) = Queue();
         using (bot)
@@ -81,7 +81,7 @@ public class MatchTests
 
     /// <summary>The game and map servers are the test's own sockets, so frames can arrive split, merged or reset.</summary>
     [Fact]
-    public void J21_J24_frames_split_or_merged_two_leavers_a_rejoin_a_long_map_start_a_tie_and_reconnects()
+    public void Frames_split_or_merged_two_leavers_a_rejoin_a_long_map_start_a_tie_and_reconnects()
     {
         var game = new TcpListener(IPAddress.Parse("127.0.0.2"), 4748);
         var map = new TcpListener(IPAddress.Parse("127.0.0.2"), 4749);
@@ -150,7 +150,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J21_without_replies_the_warning_then_the_failure_text_then_login()
+    public void Without_replies_the_warning_then_the_failure_text_then_login()
     {
         Offline(() =>
         {
@@ -162,7 +162,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J22_joystick_jump_attack_steps_and_exit()
+    public void Joystick_jump_attack_steps_and_exit()
     {
         GuestToLobby();
         Engine.OpenScene("startGame");
@@ -206,7 +206,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J22_exit_after_the_start_warns_and_quits_on_ok()
+    public void Exit_after_the_start_warns_and_quits_on_ok()
     {
         var (_, bot) = Queue();
         using (bot)
@@ -233,7 +233,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J23_countdown_then_each_map_and_reinsert_into_the_current_map()
+    public void Countdown_then_each_map_and_reinsert_into_the_current_map()
     {
         var (nick, bot) = Queue();
         using (bot)
@@ -266,7 +266,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J24_result_reaches_the_player_the_server_and_the_lobby()
+    public void Result_reaches_the_player_the_server_and_the_lobby()
     {
         var (nick, bot) = Queue(google: true);
         using (bot)

@@ -1,4 +1,4 @@
-// Jobs J13-J18: lobby chat, friends and their presence, friend search and requests, friend rooms, the ranked
+// Lobby chat, friends and their presence, friend search and requests, friend rooms, the ranked
 // queue and the back key; the second player is a client of the stand-in's chat server (Bot).
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,7 +17,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J13_lobby_chat_lines_both_ways_and_a_lost_chat_server()
+    public void Lobby_chat_lines_both_ways_and_a_lost_chat_server()
     {
         using var bot = new Bot(Nick("bot"));
         string nick = GuestToLobby();
@@ -49,7 +49,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J14_friend_rows_presence_by_time_and_delete()
+    public void Friend_rows_presence_by_time_and_delete()
     {
         string nick = Nick("frd");
         string online = Nick("onl"), minutes = Nick("min"), hours = Nick("hrs"), days = Nick("day"), never = Nick("nev"), playing = Nick("ply");
@@ -88,7 +88,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J14_J16_without_friends_the_lists_finish_loading_and_reload_later()
+    public void Without_friends_the_lists_finish_loading_and_reload_later()
     {
         string nick = GuestToLobby();
         Until(() => !Active(Bar + "/friend_list"), what: "first load");
@@ -106,7 +106,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J15_friend_search_requests_cancel_accept_and_refuse()
+    public void Friend_search_requests_cancel_accept_and_refuse()
     {
         string friend = Nick("fnd"), sender = Nick("snd"), refused = Nick("rfs"), existing = Nick("old");
         foreach (string n in new[] { friend, sender, refused, existing }) Post("guest_overlap.php", ("nick", n));
@@ -148,7 +148,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J16_friend_room_invites_chat_and_start()
+    public void Friend_room_invites_chat_and_start()
     {
         string nick = Nick("own");
         using var b = new Bot(Nick("rmb"));
@@ -203,7 +203,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J16_an_invited_player_accepts_declines_or_lets_the_invite_time_out()
+    public void An_invited_player_accepts_declines_or_lets_the_invite_time_out()
     {
         using var owner = new Bot(Nick("inv"));
         string nick = GuestToLobby();
@@ -230,7 +230,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J17_ranked_queue_counts_down_to_the_match_and_can_be_left()
+    public void Ranked_queue_counts_down_to_the_match_and_can_be_left()
     {
         string nick = GuestToLobby();
         Do($"click {Bar} game_type_bg_open");
@@ -252,7 +252,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J18_back_key_shows_the_quit_message_and_a_second_press_quits()
+    public void Back_key_shows_the_quit_message_and_a_second_press_quits()
     {
         GuestToLobby();
         Engine.PressKey(KeyCode.Escape);

@@ -1,4 +1,4 @@
-// Jobs J19-J20: the store scene, browsing and buying.
+// The store scene, browsing and buying.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -18,7 +18,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J19_tabs_rows_owned_items_previews_and_back()
+    public void Tabs_rows_owned_items_previews_and_back()
     {
         string nick = Nick("brw");
         Post("guest_overlap.php", ("nick", nick));
@@ -72,7 +72,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J20_buying_as_a_google_player_updates_gold_items_and_what_is_worn()
+    public void Buying_as_a_google_player_updates_gold_items_and_what_is_worn()
     {
         string nick = GoogleToLobby(gold: 3500);
         EnterStore();
