@@ -15,7 +15,7 @@ public class TCP_Client : MonoBehaviour
     private stickman stickman;
 
     string ip = g_data.server_ip;
-    int port = 4748;
+    int port = Convert.ToInt32(g_data.server_game_port);
     public int msg_to_server_count = 0;
     public Socket socket;
     public Socket cb_socket;

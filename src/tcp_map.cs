@@ -25,7 +25,7 @@ public class tcp_map : MonoBehaviour
     public int ray_count = 1;
 
     private string ip = g_data.server_ip;
-    private int port = 4749;
+    private int port = Convert.ToInt32(g_data.server_map_port);
 
     public g_debug g_debug;
     private stickman stickman;
