@@ -166,7 +166,7 @@ public class MatchTests
     {
         GuestToLobby();
         Engine.OpenScene("startGame");
-        Run(0.5);
+        Until(() => Tcp.is_my_color_set, what: "own colour"); // the first game reply puts the player at its place
         const string joy = "Main Camera/Canvas/joystick_bg/joystick";
         float x = Find("stickman").transform.position.x;
         Do($"drag {joy} 100 150");
