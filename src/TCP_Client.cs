@@ -1,6 +1,5 @@
 using System;
 using System.Net.Sockets;
-using System.Net;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
