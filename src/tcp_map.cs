@@ -842,7 +842,7 @@ public class tcp_map : MonoBehaviour
             case "1":
                 if (!is_dark_move)
                 {
-                    charactor_rest();
+                    charactor_reset();
                     stickman.room_name = "dark";
                     map_active(1);
                     StartCoroutine("Corutins", "dark_map_move");
@@ -854,7 +854,7 @@ public class tcp_map : MonoBehaviour
             case "2":
                 if (!is_obstacle_move)
                 {
-                    charactor_rest();
+                    charactor_reset();
                     stickman.room_name = "obstacle";
                     map_active(2);
                     StartCoroutine("Corutins", "obstacle_map_move");
@@ -866,7 +866,7 @@ public class tcp_map : MonoBehaviour
             case "3":
                 if (!is_shake_move)
                 {
-                    charactor_rest();
+                    charactor_reset();
                     stickman.room_name = "shake";
                     map_active(3);
                     StartCoroutine("Corutins", "shake_map_move");
@@ -878,7 +878,7 @@ public class tcp_map : MonoBehaviour
             case "4":
                 if (!is_press_move)
                 {
-                    charactor_rest();
+                    charactor_reset();
                     stickman.room_name = "press";
                     map_active(4);
                     StartCoroutine("Corutins", "press_map_move");
@@ -890,7 +890,7 @@ public class tcp_map : MonoBehaviour
             case "5":
                 if (!is_ray_move)
                 {
-                    charactor_rest();
+                    charactor_reset();
                     stickman.room_name = "ray";
                     map_active(5);
                     StartCoroutine("Corutins", "ray_map_move");
@@ -1192,7 +1192,7 @@ public class tcp_map : MonoBehaviour
 		}
 	}
 	
-	private void charactor_rest()
+	private void charactor_reset()
 	{
 
 		stickman.hp = 10;
