@@ -91,7 +91,8 @@ public class CombatTests
             InMap("press");
             Until(() => Map.press_count > 0 && Find("map/press_map/right_wall").transform.position.x < 69, 10, "walls");
             Assert.True(Find("map/press_map/left_wall").transform.position.x > 59);
-            Until(() => Sounds.wall_sound.isPlaying, 1, "wall sound"); // queued with the count, played by the next fixed step
+            Run(0.05); // the sound is queued with the press count and played by the next fixed step
+            Assert.True(Sounds.wall_sound.isPlaying);
             Do("touch stickman map/press_map/right_wall");
             Assert.Equal(0, Me.hp);
 
